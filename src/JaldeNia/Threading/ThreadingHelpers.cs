@@ -1,0 +1,30 @@
+using System.Threading;
+
+namespace JaldeNia.Threading
+{
+	public static class ThreadingHelpers
+	{
+		/// <summary>
+		/// Blocks the calling thread, checking once per sleepForMilliseconds. The wait can
+		/// overshoot by up to one sleep.
+		/// </summary>
+		public static void WaitForAtleast(int startMillisecondCount, int waitForMilliseconds, int sleepForMilliseconds)
+		{
+			while (true)
+			{
+				int environmentTickCount = System.Environment.TickCount;
+				int num = environmentTickCount - startMillisecondCount;
+				// A negative difference is taken as TickCount having wrapped past int.MaxValue.
+				if (num < 0)
+				{
+					num = int.MaxValue - startMillisecondCount + (environmentTickCount - -2147483648);
+				}
+				if (num >= waitForMilliseconds)
+				{
+					break;
+				}
+				Thread.Sleep(sleepForMilliseconds);
+			}
+		}
+	}
+}

@@ -1,0 +1,15 @@
+namespace Microsoft.Office.Interop.Excel;
+
+using System.Runtime.InteropServices;
+using System.Diagnostics.CodeAnalysis;
+
+/// <summary>
+/// Values are out of declaration order; keep the numbers, not the order.
+/// </summary>
+[TypeIdentifier("00020813-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Excel.XlSaveAsAccessMode")]
+public enum XlSaveAsAccessMode
+{
+    xlExclusive = 3,
+    xlNoChange = 1,
+    xlShared = 2,
+}
