@@ -183,15 +183,6 @@ namespace TME
             LatestUpdatesNotifier.Instance.CheckForUpdates(false);
         }
 
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
         #endregion
 
     }

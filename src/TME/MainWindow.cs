@@ -96,7 +96,6 @@ namespace TME
         private bool _performingLongOperation;
         private bool _updatingTermbase;
 
-        private IContainer components;
         private ToolStrip toolStrip1;
         private MenuStrip menuStrip1;
         private ToolStripMenuItem menuFile;

@@ -2,7 +2,7 @@ using System;
 
 using JaldeNia.Threading.Progress;
 
-namespace TermInflectionApp
+namespace TME
 {
     /// <summary>
     /// Contains information about completed morphology loading steps.

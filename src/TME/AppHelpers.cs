@@ -16,9 +16,9 @@ using JaldeNia.Logging;
 using JaldeNia.Morphology;
 using JaldeNia.Strings;
 
-namespace TermInflectionApp
+namespace TME
 {
-	public static class TermAppHelpers
+	public static class AppHelpers
 	{
 		public const char HyphenMinus = '-';
 		public const char EnDash = '–';
@@ -342,7 +342,7 @@ namespace TermInflectionApp
 				string path = string.Empty;
 				try
 				{
-					path = TermAppHelpers.GetUserFilePath(string.Empty, filename);
+					path = AppHelpers.GetUserFilePath(string.Empty, filename);
 				}
 				catch (Exception ex)
 				{
@@ -419,7 +419,7 @@ namespace TermInflectionApp
 			if (termText.Words == null || termText.Words.Length == 0)
 				return;
 
-			if (termText.Text.IndexOf(TermAppHelpers.Pipe) == -1)
+			if (termText.Text.IndexOf(AppHelpers.Pipe) == -1)
 				return;
 
 			string[] ignorableSymbols;
@@ -451,7 +451,7 @@ namespace TermInflectionApp
 				bool updatedWord = false;
 				for (int i = 0; i < word.Parts.Length; i++)
 				{
-					int pipePosition = word.Parts[i].Text.IndexOf(TermAppHelpers.Pipe);
+					int pipePosition = word.Parts[i].Text.IndexOf(AppHelpers.Pipe);
 					if (pipePosition == -1)
 					{
 						newWord += word.Parts[i].Text;
@@ -469,7 +469,7 @@ namespace TermInflectionApp
 						if (wordPartTextLength > 0)
 						{
 							var lastCharacter = wordPartWithoutSpecialCharacters[wordPartWithoutSpecialCharacters.Length - 1];
-							if (lastCharacter == TermAppHelpers.HyphenMinus || lastCharacter == TermAppHelpers.EnDash)
+							if (lastCharacter == AppHelpers.HyphenMinus || lastCharacter == AppHelpers.EnDash)
 							{
 								wordPartTextLength--;
 							}
@@ -494,7 +494,7 @@ namespace TermInflectionApp
 						// positions are kept as they are.
 						if (pipePosition < minimumInflectedFormCharacters)
 						{
-							var newPart = word.Parts[i].Text.Replace(TermAppHelpers.Pipe.ToString(), string.Empty);
+							var newPart = word.Parts[i].Text.Replace(AppHelpers.Pipe.ToString(), string.Empty);
 							if (catTool == TermAppCatTool.MemoQ)
 							{
 								int textLength = newPart.Length;
@@ -503,14 +503,14 @@ namespace TermInflectionApp
 								// "*" or a hyphen.
 								if (minimumInflectedFormCharacters < textLength)
 								{
-									if (newPart[minimumInflectedFormCharacters] != TermAppHelpers.Star)
-										newPart = newPart.Insert(minimumInflectedFormCharacters, TermAppHelpers.Pipe.ToString());
+									if (newPart[minimumInflectedFormCharacters] != AppHelpers.Star)
+										newPart = newPart.Insert(minimumInflectedFormCharacters, AppHelpers.Pipe.ToString());
 								}
 								else
 								{
 									char lastNewPartChar = newPart[textLength - 1];
-									if (lastNewPartChar != TermAppHelpers.Star && lastNewPartChar != TermAppHelpers.HyphenMinus && lastNewPartChar != TermAppHelpers.EnDash)
-										newPart += TermAppHelpers.Star.ToString();
+									if (lastNewPartChar != AppHelpers.Star && lastNewPartChar != AppHelpers.HyphenMinus && lastNewPartChar != AppHelpers.EnDash)
+										newPart += AppHelpers.Star.ToString();
 								}
 							}
 							else
@@ -518,7 +518,7 @@ namespace TermInflectionApp
 								// For Memsource the "|" is dropped entirely when it cannot be
 								// placed inside the text.
 								if (minimumInflectedFormCharacters < newPart.Length)
-									newPart = newPart.Insert(minimumInflectedFormCharacters, TermAppHelpers.Pipe.ToString());
+									newPart = newPart.Insert(minimumInflectedFormCharacters, AppHelpers.Pipe.ToString());
 							}
 							word.Parts[i].Text = newPart;
 							newWord += newPart;
@@ -564,13 +564,13 @@ namespace TermInflectionApp
 			char[] specialSymbols;
 			if (catTool == TermAppCatTool.Memsource)
 			{
-				specialSymbols = new char[] { TermAppHelpers.Pipe };
-				displayText = wordComponentText.Replace(TermAppHelpers.Pipe.ToString(), string.Empty);
+				specialSymbols = new char[] { AppHelpers.Pipe };
+				displayText = wordComponentText.Replace(AppHelpers.Pipe.ToString(), string.Empty);
 			}
 			else
 			{
-				specialSymbols = new char[] { TermAppHelpers.Pipe, TermAppHelpers.Star };
-				displayText = wordComponentText.Replace(TermAppHelpers.Pipe.ToString(), string.Empty).Replace(TermAppHelpers.Star.ToString(), string.Empty);
+				specialSymbols = new char[] { AppHelpers.Pipe, AppHelpers.Star };
+				displayText = wordComponentText.Replace(AppHelpers.Pipe.ToString(), string.Empty).Replace(AppHelpers.Star.ToString(), string.Empty);
 			}
 
 			variablePartStart = -1;
@@ -590,7 +590,7 @@ namespace TermInflectionApp
 				var lastCharacter = displayText[displayText.Length - 1];
 				// A trailing hyphen or en dash is frozen and always stays outside the variable
 				// part.
-				if (lastCharacter == TermAppHelpers.HyphenMinus || lastCharacter == TermAppHelpers.EnDash)
+				if (lastCharacter == AppHelpers.HyphenMinus || lastCharacter == AppHelpers.EnDash)
 					frozenPartStart = displayText.Length - 1;
 			}
 
@@ -983,7 +983,7 @@ namespace TermInflectionApp
 									else
 									{
 										// replace the symbol before the hyphen with "|"
-										newWord += wordPart.Substring(0, lastCharIndex) + TermAppHelpers.Pipe + wordPart[lastCharIndex + 1]; // +1 = hyphen minus
+										newWord += wordPart.Substring(0, lastCharIndex) + AppHelpers.Pipe + wordPart[lastCharIndex + 1]; // +1 = hyphen minus
 										continue;
 									}
 								}
@@ -1005,7 +1005,7 @@ namespace TermInflectionApp
 							continue;
 						}
 
-						int pipeCharIndex = wordPart.IndexOf(TermAppHelpers.Pipe);
+						int pipeCharIndex = wordPart.IndexOf(AppHelpers.Pipe);
 						// An unmarked part going to memoQ gets "*" (or "|" before a trailing
 						// hyphen) so it still matches inflected forms, as Memsource's default
 						// does.
@@ -1055,7 +1055,7 @@ namespace TermInflectionApp
 				}
 			}
 
-			bool specialSymbolsPresentInNewPattern = newPattern.IndexOf(TermAppHelpers.Pipe) >= 0;
+			bool specialSymbolsPresentInNewPattern = newPattern.IndexOf(AppHelpers.Pipe) >= 0;
 			if (specialSymbolsPresentInNewPattern || customMode)
 			{
 				// A lone word that ends up with only a trailing "*" in memoQ is the same as
@@ -1239,10 +1239,10 @@ namespace TermInflectionApp
 					// makes the mode Custom.
 					if (catTool == TermAppCatTool.MemoQ)
 					{
-						newWord = termWord.Insert(variablePartBegins, TermAppHelpers.Pipe.ToString());
+						newWord = termWord.Insert(variablePartBegins, AppHelpers.Pipe.ToString());
 						matchingMode = FlatTbMatchingMode.Custom;
 					}
-					else if (variablePartBegins == termWord.Length - 1 && (termWord[termWord.Length - 1] == TermAppHelpers.HyphenMinus || termWord[termWord.Length - 1] == TermAppHelpers.EnDash))
+					else if (variablePartBegins == termWord.Length - 1 && (termWord[termWord.Length - 1] == AppHelpers.HyphenMinus || termWord[termWord.Length - 1] == AppHelpers.EnDash))
 					{
 						// A trailing hyphen alone differing is tolerated when inflected forms are
 						// at most half the word longer. Example: for a 6-character word, forms up
@@ -1254,14 +1254,14 @@ namespace TermInflectionApp
 						}
 						else
 						{
-							newWord = termWord.Insert(variablePartBegins, TermAppHelpers.Pipe.ToString());
+							newWord = termWord.Insert(variablePartBegins, AppHelpers.Pipe.ToString());
 							matchingMode = FlatTbMatchingMode.Custom;
 						}
 
 					}
 					else
 					{
-						newWord = termWord.Insert(variablePartBegins, TermAppHelpers.Pipe.ToString());
+						newWord = termWord.Insert(variablePartBegins, AppHelpers.Pipe.ToString());
 						matchingMode = FlatTbMatchingMode.Custom;
 					}
 				}
@@ -1278,7 +1278,7 @@ namespace TermInflectionApp
 						// becomes Custom.
 						if (!isLastWordComponent || !previousComponentsExact || !noMorphingRequired)
 						{
-							newWord = termWord + TermAppHelpers.Star.ToString();
+							newWord = termWord + AppHelpers.Star.ToString();
 							matchingMode = FlatTbMatchingMode.Custom;
 						}
 						else
@@ -1305,7 +1305,7 @@ namespace TermInflectionApp
 							// As the matching mode changed from NoPrefix to HalfPrefix, memoQ needs the "*"
 							if (!isLastWordComponent || !previousComponentsExact)
 							{
-								newWord += TermAppHelpers.Star.ToString();
+								newWord += AppHelpers.Star.ToString();
 								matchingMode = FlatTbMatchingMode.Custom;
 							}
 						}
@@ -1584,8 +1584,8 @@ namespace TermInflectionApp
 			if (inflectionTemplate.Length < term.Length)
 				return term;
 
-			if (inflectionTemplate.IndexOf(TermAppHelpers.Star) == -1 &&
-				inflectionTemplate.IndexOf(TermAppHelpers.Pipe) == -1)
+			if (inflectionTemplate.IndexOf(AppHelpers.Star) == -1 &&
+				inflectionTemplate.IndexOf(AppHelpers.Pipe) == -1)
 				return term;
 
 			if (!string.Equals(inflectionTemplate.Replace("|", "").Replace("*", ""), term, StringComparison.OrdinalIgnoreCase))
@@ -1597,7 +1597,7 @@ namespace TermInflectionApp
 			{
 				string termChar = term.Substring(i, 1);
 				string patternChar = inflectionTemplate.Substring(curPosInPattern, 1);
-				if (patternChar == TermAppHelpers.Star.ToString() || patternChar == TermAppHelpers.Pipe.ToString())
+				if (patternChar == AppHelpers.Star.ToString() || patternChar == AppHelpers.Pipe.ToString())
 				{
 					returnValue += patternChar + termChar;
 					// Skips both the mark and the character it precedes; this assumes marks never

@@ -11,7 +11,7 @@ using JaldeNia.Globalization.WordBreaker;
 using JaldeNia.Morphology;
 using JaldeNia.Strings;
 
-namespace TermInflectionApp.Forms
+namespace TME
 {
 	public class Form_Tests : Form
 	{

@@ -1,7 +1,7 @@
 using JaldeNia.CAT.FlatTermbases;
 using JaldeNia.Morphology;
 
-namespace TermInflectionApp
+namespace TME
 {
     /// <summary>
     /// Contains information about a term suggestion. This may be either initial term or user- or app-suggested term.

@@ -1,6 +1,6 @@
 using System;
 
-namespace TermInflectionApp
+namespace TME
 {
 	/// <summary>
 	/// Exception type for termbase manager failures. All constructors only forward to Exception.

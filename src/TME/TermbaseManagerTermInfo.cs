@@ -4,7 +4,7 @@ using JaldeNia.Database;
 using JaldeNia.CAT.FlatTermbases;
 using JaldeNia.Morphology;
 
-namespace TermInflectionApp
+namespace TME
 {
 	/// <summary>
 	/// Holds information about an evaluated termbase term.

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using JaldeNia.Logging;
 
-namespace TermInflectionApp
+namespace TME
 {
     class ThreadExceptionHandler
     {

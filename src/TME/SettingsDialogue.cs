@@ -14,7 +14,7 @@ using ListHelpers = JaldeNia.UI.ListHelpers;
 using GridHelpers = JaldeNia.UI.GridHelpers;
 using ControlLayoutHelpers = JaldeNia.UI.ControlLayoutHelpers;
 
-namespace TermInflectionApp
+namespace TME
 {
 	/// <summary>
 	/// Settings dialogue
@@ -717,7 +717,7 @@ namespace TermInflectionApp
 			this.chkStoreDbFilesInProgDir = new System.Windows.Forms.CheckBox();
 			this.tabLangSettings = new System.Windows.Forms.TabPage();
 			this.lstLanguages = new System.Windows.Forms.ListBox();
-			this.ctlLanguageOptions = new TermInflectionApp.LanguageOptionsSelector();
+			this.ctlLanguageOptions = new LanguageOptionsSelector();
 			this.lblLanguageOptions = new System.Windows.Forms.Label();
 			this.tabMorpherSettings = new System.Windows.Forms.TabPage();
 			this.lblMorpherUserEditorTip = new System.Windows.Forms.Label();
