@@ -13,8 +13,10 @@ namespace TME
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+#if NETCOREAPP
             // SystemAware scales by the primary monitor's DPI at startup, not per monitor.
             Application.SetHighDpiMode(HighDpiMode.SystemAware);
+#endif
         }
     }
 }

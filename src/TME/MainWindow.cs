@@ -12,20 +12,11 @@ using OpenAI.Models;
 using TenTec.Windows.iGridLib;
 using JaldeNia.CAT.FlatTermbases;
 using JaldeNia.CAT.Memsource;
-using JaldeNia.CAT.Memsource.Projects;
-using JaldeNia.CAT.Memsource.TermbaseGlossaryExport;
 using JaldeNia.Languages;
-using JaldeNia.Microsoft;
-using JaldeNia.Miscellaneous;
 using JaldeNia.Morphology;
 using JaldeNia.Morphology.Morpher;
-using JaldeNia.Net;
-using JaldeNia.Pickups.IO;
-using JaldeNia.Publishing;
 using JaldeNia.Registry;
-using JaldeNia.Tasks;
 using JaldeNia.UI;
-using JaldeNia.Utility;
 
 namespace TME
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using TermBaseProcessor;
 using JaldeNia;
 using JaldeNia.CAT.FlatTermbases;
 using JaldeNia.Globalization.WordBreaker;

@@ -1,4 +1,3 @@
-using JaldeNia.Modeling;
 using JaldeNia.Strings;
 
 namespace JaldeNia.Languages

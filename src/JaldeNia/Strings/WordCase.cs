@@ -1,4 +1,3 @@
-using JaldeNia.Utils;
 
 namespace JaldeNia.Strings
 {
