@@ -258,9 +258,9 @@ namespace TME
       }
       foreach (var mode in initModes)
       {
-        // NoMatch is always kept, and the other modes are kept only when their matching Process
+        // None is always kept, and the other modes are kept only when their matching Process
         // flag is set. IsProcessableMatchingMode must follow the same rules.
-        if (mode == FlatTbMatchingMode.NoMatch)
+        if (mode == FlatTbMatchingMode.None)
         {
           newModes.Add(mode);
         }
@@ -316,7 +316,7 @@ namespace TME
 
     protected override bool IsProcessableMatchingMode(FlatTbMatchingMode matchingMode)
     {
-      if (matchingMode == FlatTbMatchingMode.NoMatch)
+      if (matchingMode == FlatTbMatchingMode.None)
       {
         return true;
       }

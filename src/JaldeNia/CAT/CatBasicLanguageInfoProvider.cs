@@ -159,6 +159,84 @@ namespace JaldeNia.CAT
         }
 
         /// <summary>
+        /// Finds every language matching a string query on predefined fields.
+        /// </summary>
+        /// <param name="query">The query string to search for.</param>
+        /// <param name="fuzzySearch">True if a fuzzy search should be attempted, as in <see cref="FindSingle"/>.</param>
+        /// <param name="searchedFields">Fields to conduct search on.</param>
+        /// <returns>The languages whose searched fields equal the query; if there are none, those that
+        /// equal the part of the query before its first underscore. Empty if nothing matches.</returns>
+        public IEnumerable<IBasicLanguageInfo> FindAll(string query, bool fuzzySearch, ttBasicLanguageSearchFields searchedFields)
+        {
+            var exact = new List<IBasicLanguageInfo>();
+            var fallback = new List<IBasicLanguageInfo>();
+            if (string.IsNullOrEmpty(query))
+            {
+                return exact;
+            }
+
+            query = query.Trim();
+            Regex r = new Regex(@"[]'[().]", RegexOptions.Singleline);
+            Regex r2 = new Regex(@"[-\s_,]+", RegexOptions.Singleline);
+            if (fuzzySearch)
+            {
+                query = r2.Replace(r.Replace(query, string.Empty), "_");
+            }
+
+            bool searchName = (searchedFields & ttBasicLanguageSearchFields.Name) == ttBasicLanguageSearchFields.Name;
+            bool searchCode = (searchedFields & ttBasicLanguageSearchFields.Code) == ttBasicLanguageSearchFields.Code;
+            if (!searchName && !searchCode)
+            {
+                searchName = true;
+            }
+
+            var parts = query.Split('_');
+            string firstCode = parts.Length > 1 ? parts[0] : null;
+            foreach (CatLanguageMapping mapping in _languages.Values)
+            {
+                var fields = new List<string>();
+                if (searchName)
+                {
+                    fields.Add(mapping.Name);
+                }
+                if (searchCode)
+                {
+                    fields.Add(mapping.Code);
+                }
+
+                bool isExact = false;
+                bool isFallback = false;
+                foreach (string field in fields)
+                {
+                    if (string.IsNullOrEmpty(field))
+                    {
+                        continue;
+                    }
+                    string temp = fuzzySearch ? r2.Replace(r.Replace(field, string.Empty), "_") : field;
+                    isExact |= string.Equals(temp, query, StringComparison.OrdinalIgnoreCase);
+                    isFallback |= firstCode != null && string.Equals(temp, firstCode, StringComparison.OrdinalIgnoreCase);
+                }
+
+                if (!isExact && !isFallback)
+                {
+                    continue;
+                }
+
+                IBasicLanguageInfo info = mapping;
+                if (_mappedProvider != null)
+                {
+                    info = !string.IsNullOrEmpty(mapping.MapsTo) ? _mappedProvider.GetInfo(mapping.MapsTo) : null;
+                }
+                if (info != null)
+                {
+                    (isExact ? exact : fallback).Add(info);
+                }
+            }
+
+            return exact.Count > 0 ? exact : fallback;
+        }
+
+        /// <summary>
         /// Gets the mapping code for the specific language.
         /// </summary>
         /// <param name="code">Code of the language for which to return the mappign code.</param>

@@ -9,4 +9,8 @@ public enum FlatTbCaseSensitivity
     Insensitive,
     Sensitive,
     Permissive,
+    /// <summary>
+    /// No case sensitivity given; memoQ writes no case token for it.
+    /// </summary>
+    None,
 }

@@ -10,4 +10,9 @@ public enum FlatTbMatchingMode
     Prefix,
     Custom,
     NoPrefix,
+    /// <summary>
+    /// No particular matching mode: memoQ writes no mode token for it, and a Memsource term
+    /// without '|' and without Exact (whole-term match) reads as it.
+    /// </summary>
+    None,
 }

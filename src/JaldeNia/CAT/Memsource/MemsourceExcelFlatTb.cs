@@ -1172,7 +1172,7 @@ namespace JaldeNia.CAT.Memsource
                             if (!string.IsNullOrEmpty(term.Text) && term.MatchingMode != CAT.FlatTermbases.FlatTbMatchingMode.NoPrefix)
                             {
                                 // Unless no-prefix matching is set explicitly, terms containing '|' use half-prefix matching and other terms full matching
-                                term.MatchingMode = ((term.Text.IndexOf('|') >= 0) ? CAT.FlatTermbases.FlatTbMatchingMode.HalfPrefix : CAT.FlatTermbases.FlatTbMatchingMode.Full);
+                                term.MatchingMode = ((term.Text.IndexOf('|') >= 0) ? CAT.FlatTermbases.FlatTbMatchingMode.HalfPrefix : CAT.FlatTermbases.FlatTbMatchingMode.None);
                             }
 
                             langLevel.TermAlternatives.Add(term);
