@@ -728,8 +728,9 @@ namespace JaldeNia.CAT.Memsource
                     {
                         CAT.FlatTermbases.FlatTbTerm term = entryLevel.TermAlternatives[i];
                         // Blank or whitespace-only terms are skipped entirely, including their
-                        // metadata cells.
-                        if (!string.IsNullOrWhiteSpace(term.Text))
+                        // metadata cells: those cells are left empty, so the later cells stay
+                        // under their own headers.
+                        int termFirstCell = tamp;
                         {
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.TermId) == OptionalOriginalColumn.TermId) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][0]))
                             {
@@ -799,6 +800,10 @@ namespace JaldeNia.CAT.Memsource
                             {
                                 cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.ModificationDate);
                             }
+                        }
+                        if (string.IsNullOrWhiteSpace(term.Text))
+                        {
+                            Array.Clear(cellValues, termFirstCell, tamp - termFirstCell);
                         }
                     }
                 }
