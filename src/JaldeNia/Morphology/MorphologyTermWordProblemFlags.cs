@@ -6,12 +6,12 @@ namespace JaldeNia.Morphology
     /// Problems with a term text from a morphological perspective.
     /// </summary>
     [Flags()]
-    public enum TermTextMorphologyProblem
+    public enum MorphologyTermWordProblemFlags
     {
         /// <summary>
         /// No problems.
         /// </summary>
-        None = 0,
+        NoProblems = 0,
 
         /// <summary>
         /// Tense, number or gender of a modifier or a related word form does not match the one from a base word.
