@@ -631,14 +631,14 @@ namespace JaldeNia.Strings
 						// The break char is kept on the current piece (+1), so the next piece
 						// starts after it. For example "abc def" with max 4 breaks after the space
 						// at 3, giving "abc" and "def".
-						wrapPos = lineOfText.LastIndexOfAny(goodBreakCharacters, Math.Min(textLength - 1, firstChar + maxLineLength)) + 1;
+						wrapPos = lineOfText.LastIndexOfAny(goodBreakCharacters, System.Math.Min(textLength - 1, firstChar + maxLineLength)) + 1;
 					}
 
 					// No break char lies after firstChar, so the line is cut hard at maxLineLength
 					// to make sure the loop moves forward.
 					if (wrapPos <= firstChar)
 					{
-						wrapPos = Math.Min(firstChar + maxLineLength, textLength);
+						wrapPos = System.Math.Min(firstChar + maxLineLength, textLength);
 					}
 
 					// A line break goes before every piece except the first, so an empty source
