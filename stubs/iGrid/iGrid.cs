@@ -28,6 +28,7 @@ namespace TenTec.Windows.iGridLib
 		private iGRowResizeMode _rowResizeMode = iGRowResizeMode.None;
 		private readonly HashSet<iGDropDownList> _watchedLists = new HashSet<iGDropDownList>();
 		private int _lastCurRowIndex = -1;
+		private readonly ToolTip _toolTip = new ToolTip();
 
 		/// <summary>Creates an empty grid.</summary>
 		public iGrid()
@@ -320,6 +321,14 @@ namespace TenTec.Windows.iGridLib
 		{
 			_view.DefaultCellStyle.ForeColor = this.ForeColor;
 			base.OnForeColorChanged(e);
+		}
+
+		/// <inheritdoc />
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				_toolTip.Dispose();
+			base.Dispose(disposing);
 		}
 
 		/// <inheritdoc />
@@ -661,14 +670,22 @@ namespace TenTec.Windows.iGridLib
 				e.CellStyle.Font = font;
 		}
 
-		private void OnViewCellToolTipTextNeeded(object sender, DataGridViewCellToolTipTextNeededEventArgs e)
+		private void OnViewCellMouseEnter(object sender, DataGridViewCellEventArgs e)
 		{
-			if (RequestCellToolTipText == null || e.RowIndex < 0 || e.RowIndex >= Rows.Count || e.ColumnIndex < 0 || e.ColumnIndex >= Cols.Count)
-				return;
+			// The tooltip of the cell under the mouse comes from RequestCellToolTipText.
+			string text = string.Empty;
+			if (RequestCellToolTipText != null && e.RowIndex >= 0 && e.RowIndex < Rows.Count && e.ColumnIndex >= 0 && e.ColumnIndex < Cols.Count)
+			{
+				var args = new iGRequestCellToolTipTextEventArgs(e.RowIndex, e.ColumnIndex);
+				RequestCellToolTipText(this, args);
+				text = args.Text ?? string.Empty;
+			}
+			_toolTip.SetToolTip(_view, text);
+		}
 
-			var args = new iGRequestCellToolTipTextEventArgs(e.RowIndex, e.ColumnIndex);
-			RequestCellToolTipText(this, args);
-			e.ToolTipText = args.Text ?? string.Empty;
+		private void OnViewCellMouseLeave(object sender, DataGridViewCellEventArgs e)
+		{
+			_toolTip.SetToolTip(_view, string.Empty);
 		}
 
 		private void OnViewCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
@@ -773,13 +790,14 @@ namespace TenTec.Windows.iGridLib
 				this.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
 				this.RowHeadersVisible = false;
 				this.BorderStyle = BorderStyle.None;
-				this.ShowCellToolTips = true;
+				this.ShowCellToolTips = false;
 				this.EditMode = DataGridViewEditMode.EditOnKeystrokeOrF2;
 
 				this.CellValueNeeded += owner.OnViewCellValueNeeded;
 				this.CellValuePushed += owner.OnViewCellValuePushed;
 				this.CellFormatting += owner.OnViewCellFormatting;
-				this.CellToolTipTextNeeded += owner.OnViewCellToolTipTextNeeded;
+				this.CellMouseEnter += owner.OnViewCellMouseEnter;
+				this.CellMouseLeave += owner.OnViewCellMouseLeave;
 				this.CellBeginEdit += owner.OnViewCellBeginEdit;
 				this.CurrentCellDirtyStateChanged += owner.OnViewCurrentCellDirtyStateChanged;
 				this.CurrentCellChanged += owner.OnViewCurrentCellChanged;
