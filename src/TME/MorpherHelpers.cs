@@ -1,5 +1,6 @@
 using System.Net;
 using JaldeNia.Morphology;
+using Morpher = JaldeNia.Morphology.Morpher;
 
 namespace TME {
 	/// <summary>

@@ -325,7 +325,7 @@ namespace TME
 
 		private void FillUserAccountsGrid()
 		{
-			var users = AppProperties.Instance.Users;
+			var users = AppProperties.Instance.MorpherUsers;
 			if (users != null && users.Count > 0) {
 				int primaryRow = -1;
 				try {
@@ -596,7 +596,7 @@ namespace TME
 				AppProperties.SaveMorphologyPatternsRegValueName
 			);
 
-			var users = AppProperties.Instance.Users;
+			var users = AppProperties.Instance.MorpherUsers;
 
 			users.Clear();
 			// The list is rebuilt from scratch, so it always starts with the anonymous user,
