@@ -311,7 +311,8 @@ namespace TME
 		{
 			return
 				string.Equals(appLanguageCode, "ru", StringComparison.OrdinalIgnoreCase) ||
-				string.Equals(appLanguageCode, "uk", StringComparison.OrdinalIgnoreCase);
+				string.Equals(appLanguageCode, "uk", StringComparison.OrdinalIgnoreCase) ||
+				string.Equals(appLanguageCode, "kk", StringComparison.OrdinalIgnoreCase);
 		}
 
 		/// <summary>

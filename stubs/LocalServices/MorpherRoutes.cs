@@ -2,7 +2,7 @@
 // address the program's MorpherServiceAddress setting names. GET /morpher/{russian|ukrainian|qazaq}/declension?s=<phrase>[&token=<token>]
 // answers the case forms as XML, computed by a few noun and adjective ending rules; errors are
 // answered with the service's HTTP statuses and an <error><code/><message/></error> body.
-// Accepted tokens and their remaining requests come from the environment variable MORPHER_TOKENS
+// Accepted tokens and their remaining requests come from the environment variable LOCALSERVICES_MORPHER_TOKENS
 // ("token=requests;token=requests"); the anonymous user (no token) is not limited.
 using System;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ namespace LocalServices
         static partial void AddMorpher(Dictionary<string, Action<HttpListenerContext>> routes)
         {
             _morpherQuotas = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-            string tokens = Environment.GetEnvironmentVariable("MORPHER_TOKENS") ?? string.Empty;
+            string tokens = Environment.GetEnvironmentVariable("LOCALSERVICES_MORPHER_TOKENS") ?? string.Empty;
             foreach (string entry in tokens.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] pair = entry.Split('=');

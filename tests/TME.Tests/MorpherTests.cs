@@ -30,7 +30,7 @@ namespace TME.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            Environment.SetEnvironmentVariable("MORPHER_TOKENS", OneRequestToken + "=1;" + ExhaustedToken + "=0;" + GoodToken + "=100");
+            Environment.SetEnvironmentVariable("LOCALSERVICES_MORPHER_TOKENS", OneRequestToken + "=1;" + ExhaustedToken + "=0;" + GoodToken + "=100");
             MethodInfo main = Assembly.Load("LocalServices").GetType("LocalServices.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
             var thread = new Thread(() => main.Invoke(null, new object[] { new[] { port.ToString() } })) { IsBackground = true };
             thread.Start();
