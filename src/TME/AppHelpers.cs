@@ -327,6 +327,11 @@ namespace TME
 			return GetUserAppFilePath("morpher.db");
 		}
 
+		public static string GetOpenAiDbPath()
+		{
+			return GetUserAppFilePath("openai.db");
+		}
+
 		/// <summary>
 		/// When database files are not kept in the program directory, an error in building the
 		/// per-user path is logged and an empty path is returned instead of throwing.

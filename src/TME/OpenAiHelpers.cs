@@ -143,7 +143,7 @@ namespace TME
 
         public static async Task<IReadOnlyList<string>> GetAllOpenAiModels()
         {
-            using (var api = new OpenAIClient(new OpenAIAuthentication(AppProperties.Instance.OpenAiApiKey)))
+            using (var api = new OpenAIClient(new OpenAIAuthentication(AppProperties.Instance.OpenAiApiKey), new OpenAIClientSettings(AppProperties.Instance.OpenAiServiceAddress)))
             {
                 var models = await api.ModelsEndpoint.GetModelsAsync();
                 return models.Select(m => m.ToString()).ToList();
@@ -172,8 +172,8 @@ namespace TME
             // Placeholders are matched without regard to case, so {Term} and {TERM} are replaced
             // as well. The null and empty checks above report the placeholder name rather than the
             // parameter name.
-            return promptTemplate.Replace(GetPromptVariablePlaceholder(PromptVariableLanguageName), language, StringComparison.OrdinalIgnoreCase)
-                .Replace(GetPromptVariablePlaceholder(PromptVariableTerm), term, StringComparison.OrdinalIgnoreCase);
+            string prompt = Regex.Replace(promptTemplate, Regex.Escape(GetPromptVariablePlaceholder(PromptVariableLanguageName)), m => language, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+            return Regex.Replace(prompt, Regex.Escape(GetPromptVariablePlaceholder(PromptVariableTerm)), m => term, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace TME
                 string varPlaceholder = GetPromptVariablePlaceholder(variable);
                 // Both {language} and {term} must appear, or the request would not state the term
                 // or its language.
-                if (!prompt.Contains(varPlaceholder, StringComparison.OrdinalIgnoreCase))
+                if (prompt.IndexOf(varPlaceholder, StringComparison.OrdinalIgnoreCase) < 0)
                 {
                     if (showMessage)
                     {
@@ -289,7 +289,7 @@ namespace TME
 
         public static async Task<AiResponse> GetAiResponse(string apiKey, string model, string prompt, bool highThreadPriority = false)
         {
-            using (var client = new OpenAIClient(new OpenAIAuthentication(apiKey)))
+            using (var client = new OpenAIClient(new OpenAIAuthentication(apiKey), new OpenAIClientSettings(AppProperties.Instance.OpenAiServiceAddress)))
             {
                 var cancellationToken = CancellationToken.None;
                 var messages = new List<OpenAI.Chat.Message>{

@@ -321,7 +321,7 @@ public class OpenAiService : IDisposable
     private List<string> QueryInflections(string term, string langName, CancellationToken cancellationToken)
     {
         if (_openAiClient == null)
-            _openAiClient = new OpenAIClient(new OpenAIAuthentication(ApiKey));
+            _openAiClient = new OpenAIClient(new OpenAIAuthentication(ApiKey), new OpenAIClientSettings(AppProperties.Instance.OpenAiServiceAddress));
 
         string prompt = OpenAiHelpers.GetPrompt(PromptTemplate, langName, term);
 

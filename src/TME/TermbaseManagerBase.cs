@@ -939,7 +939,7 @@ namespace TME
 
             // A failed check of the key, model or prompt disables OpenAI for the life of this
             // instance, and it is not checked again.
-            if (OpenAiHelpers.CheckValidApiKey(key) != OpenAiApiKeyCheckResult.Success)
+            if (OpenAiHelpers.CheckValidApiKey(key) != OpenAiApiKeyCheckStatus.Success)
             {
                 _openAiServiceDisabled = true;
                 return;
