@@ -13,4 +13,5 @@ public enum TermAppSuggestionSource
     Database = 4,
     DatabaseFuzzy = 5,
     OpenAI = 6,
+    TermEditor = 7,
 }
