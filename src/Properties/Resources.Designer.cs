@@ -2335,11 +2335,632 @@ namespace TME.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Apply this morphological pattern.
+        /// </summary>
+        internal static string MainWindow_Button_ApplySuggestion {
+            get {
+                return ResourceManager.GetString("MainWindow_Button_ApplySuggestion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Use this morphological pattern for the selected term.
+        /// </summary>
+        internal static string MainWindow_Button_ApplySuggestion_Tip {
+            get {
+                return ResourceManager.GetString("MainWindow_Button_ApplySuggestion_Tip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Desired pattern.
+        /// </summary>
+        internal static string MainWindow_Column_DesiredPattern {
+            get {
+                return ResourceManager.GetString("MainWindow_Column_DesiredPattern", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Existing pattern.
+        /// </summary>
+        internal static string MainWindow_Column_ExistingPattern {
+            get {
+                return ResourceManager.GetString("MainWindow_Column_ExistingPattern", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Issues.
+        /// </summary>
+        internal static string MainWindow_Column_Issues {
+            get {
+                return ResourceManager.GetString("MainWindow_Column_Issues", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Type.
+        /// </summary>
+        internal static string MainWindow_Column_MatchingType {
+            get {
+                return ResourceManager.GetString("MainWindow_Column_MatchingType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Source.
+        /// </summary>
+        internal static string MainWindow_Column_Source {
+            get {
+                return ResourceManager.GetString("MainWindow_Column_Source", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update.
+        /// </summary>
+        internal static string MainWindow_Column_Update {
+            get {
+                return ResourceManager.GetString("MainWindow_Column_Update", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Acronym morphing: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_AcronymMorphing {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_AcronymMorphing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CAT tool: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_CatTool {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_CatTool", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Morphology engines: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_Engines {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_Engines", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Termbase file: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_File {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_File", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Languages: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_Languages {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_Languages", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Matching types: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_MatchingTypes {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_MatchingTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Morpher user: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_MorpherUser {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_MorpherUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do not apply suggestions automatically: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_NoApplySuggestions {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_NoApplySuggestions", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No exact matching for Hunspell suggestions: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_NoExactHunspell {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_NoExactHunspell", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Terms: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_TermCount {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_TermCount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Terms to be updated: {0}.
+        /// </summary>
+        internal static string MainWindow_Details_UpdatedTermCount {
+            get {
+                return ResourceManager.GetString("MainWindow_Details_UpdatedTermCount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Widen the changing ending.
+        /// </summary>
+        internal static string MainWindow_Editor_ExpandTip {
+            get {
+                return ResourceManager.GetString("MainWindow_Editor_ExpandTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Narrow the changing ending.
+        /// </summary>
+        internal static string MainWindow_Editor_ShrinkTip {
+            get {
+                return ResourceManager.GetString("MainWindow_Editor_ShrinkTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Morphological pattern:.
+        /// </summary>
+        internal static string MainWindow_Label_Pattern {
+            get {
+                return ResourceManager.GetString("MainWindow_Label_Pattern", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to About Term Morphology Editor.
+        /// </summary>
+        internal static string MainWindow_Menu_About {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_About", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply morphological pattern to selected terms....
+        /// </summary>
+        internal static string MainWindow_Menu_ApplyPatterns {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_ApplyPatterns", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change Update setting for selected terms....
+        /// </summary>
+        internal static string MainWindow_Menu_ChangeUpdateSetting {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_ChangeUpdateSetting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check for updates....
+        /// </summary>
+        internal static string MainWindow_Menu_CheckUpdates {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_CheckUpdates", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Close Project.
+        /// </summary>
+        internal static string MainWindow_Menu_CloseProject {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_CloseProject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Deactivate license....
+        /// </summary>
+        internal static string MainWindow_Menu_DeactivateLicense {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_DeactivateLicense", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Documentation.
+        /// </summary>
+        internal static string MainWindow_Menu_Documentation {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_Documentation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &amp;Edit.
+        /// </summary>
+        internal static string MainWindow_Menu_Edit {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_Edit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Exit.
+        /// </summary>
+        internal static string MainWindow_Menu_Exit {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_Exit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &amp;File.
+        /// </summary>
+        internal static string MainWindow_Menu_File {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_File", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &amp;Help.
+        /// </summary>
+        internal static string MainWindow_Menu_Help {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_Help", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New Project.
+        /// </summary>
+        internal static string MainWindow_Menu_NewProject {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_NewProject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Preferences.
+        /// </summary>
+        internal static string MainWindow_Menu_Preferences {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_Preferences", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Project Details....
+        /// </summary>
+        internal static string MainWindow_Menu_ProjectDetails {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_ProjectDetails", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Register....
+        /// </summary>
+        internal static string MainWindow_Menu_Register {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_Register", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Trouble activating/deactivating....
+        /// </summary>
+        internal static string MainWindow_Menu_Troubleshoot {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_Troubleshoot", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update Termbase....
+        /// </summary>
+        internal static string MainWindow_Menu_UpdateTermbase {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_UpdateTermbase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Term Morphology Editor website.
+        /// </summary>
+        internal static string MainWindow_Menu_Website {
+            get {
+                return ResourceManager.GetString("MainWindow_Menu_Website", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Several terms are selected. Select a single term to edit its morphological pattern..
+        /// </summary>
+        internal static string MainWindow_Message_MultipleTermsSelected {
+            get {
+                return ResourceManager.GetString("MainWindow_Message_MultipleTermsSelected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to There are no changed terms to write to the termbase..
+        /// </summary>
+        internal static string MainWindow_Message_NoTermsToUpdate {
+            get {
+                return ResourceManager.GetString("MainWindow_Message_NoTermsToUpdate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select a term to edit its morphological pattern..
+        /// </summary>
+        internal static string MainWindow_Message_SelectTerm {
+            get {
+                return ResourceManager.GetString("MainWindow_Message_SelectTerm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The termbase has been updated: {0} terms were written. A copy of the file as it was before is saved as {1}..
+        /// </summary>
+        internal static string MainWindow_Message_TermbaseUpdated {
+            get {
+                return ResourceManager.GetString("MainWindow_Message_TermbaseUpdated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The termbase could not be updated. {0}.
+        /// </summary>
+        internal static string MainWindow_Message_TermbaseUpdateFailed {
+            get {
+                return ResourceManager.GetString("MainWindow_Message_TermbaseUpdateFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The termbase is being updated. Wait until the update is finished before closing the application..
         /// </summary>
         internal static string MainWindow_Message_TermbaseUpdateInProgress {
             get {
                 return ResourceManager.GetString("MainWindow_Message_TermbaseUpdateInProgress", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The check for updates failed. {0}.
+        /// </summary>
+        internal static string MainWindow_Message_UpdateCheckFailed {
+            get {
+                return ResourceManager.GetString("MainWindow_Message_UpdateCheckFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Updating the termbase....
+        /// </summary>
+        internal static string MainWindow_Message_UpdatingTermbase {
+            get {
+                return ResourceManager.GetString("MainWindow_Message_UpdatingTermbase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Would you like to save morphology patterns to the database in order to improve future suggestions?.
+        /// </summary>
+        internal static string MainWindow_Prompt_SavePatterns {
+            get {
+                return ResourceManager.GetString("MainWindow_Prompt_SavePatterns", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save morphology patterns to the database?.
+        /// </summary>
+        internal static string MainWindow_Prompt_SavePatterns_Title {
+            get {
+                return ResourceManager.GetString("MainWindow_Prompt_SavePatterns_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} terms will be updated in the termbase file {1}. Do you want to continue?.
+        /// </summary>
+        internal static string MainWindow_Prompt_UpdateTermbase {
+            get {
+                return ResourceManager.GetString("MainWindow_Prompt_UpdateTermbase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} terms ({1} terms - suggested pattern, {2} terms - user pattern, {3} terms - initial pattern).
+        /// </summary>
+        internal static string MainWindow_Status_TermCountTemplate {
+            get {
+                return ResourceManager.GetString("MainWindow_Status_TermCountTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} terms to be updated.
+        /// </summary>
+        internal static string MainWindow_Status_TermsToUpdateTemplate {
+            get {
+                return ResourceManager.GetString("MainWindow_Status_TermsToUpdateTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unsaved changes.
+        /// </summary>
+        internal static string MainWindow_Status_UnsavedChanges {
+            get {
+                return ResourceManager.GetString("MainWindow_Status_UnsavedChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Acronym suggestion.
+        /// </summary>
+        internal static string MainWindow_Title_AcronymSuggestion {
+            get {
+                return ResourceManager.GetString("MainWindow_Title_AcronymSuggestion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database suggestion.
+        /// </summary>
+        internal static string MainWindow_Title_DatabaseSuggestion {
+            get {
+                return ResourceManager.GetString("MainWindow_Title_DatabaseSuggestion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Term morphology editor.
+        /// </summary>
+        internal static string MainWindow_Title_Editor {
+            get {
+                return ResourceManager.GetString("MainWindow_Title_Editor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hunspell suggestion.
+        /// </summary>
+        internal static string MainWindow_Title_HunspellSuggestion {
+            get {
+                return ResourceManager.GetString("MainWindow_Title_HunspellSuggestion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Morpher suggestion.
+        /// </summary>
+        internal static string MainWindow_Title_MorpherSuggestion {
+            get {
+                return ResourceManager.GetString("MainWindow_Title_MorpherSuggestion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OpenAI suggestion.
+        /// </summary>
+        internal static string MainWindow_Title_OpenAiSuggestion {
+            get {
+                return ResourceManager.GetString("MainWindow_Title_OpenAiSuggestion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Termbase pattern.
+        /// </summary>
+        internal static string MainWindow_Title_TermbasePattern {
+            get {
+                return ResourceManager.GetString("MainWindow_Title_TermbasePattern", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply pattern.
+        /// </summary>
+        internal static string MainWindow_Toolbar_ApplyPattern {
+            get {
+                return ResourceManager.GetString("MainWindow_Toolbar_ApplyPattern", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply morphological pattern to selected term(s).
+        /// </summary>
+        internal static string MainWindow_Toolbar_ApplyPattern_Tip {
+            get {
+                return ResourceManager.GetString("MainWindow_Toolbar_ApplyPattern_Tip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Help.
+        /// </summary>
+        internal static string MainWindow_Toolbar_Help {
+            get {
+                return ResourceManager.GetString("MainWindow_Toolbar_Help", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Program documentation.
+        /// </summary>
+        internal static string MainWindow_Toolbar_Help_Tip {
+            get {
+                return ResourceManager.GetString("MainWindow_Toolbar_Help_Tip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New project.
+        /// </summary>
+        internal static string MainWindow_Toolbar_NewProject {
+            get {
+                return ResourceManager.GetString("MainWindow_Toolbar_NewProject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Preferences.
+        /// </summary>
+        internal static string MainWindow_Toolbar_Preferences {
+            get {
+                return ResourceManager.GetString("MainWindow_Toolbar_Preferences", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Application preferences.
+        /// </summary>
+        internal static string MainWindow_Toolbar_Preferences_Tip {
+            get {
+                return ResourceManager.GetString("MainWindow_Toolbar_Preferences_Tip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update Termbase.
+        /// </summary>
+        internal static string MainWindow_Toolbar_UpdateTermbase {
+            get {
+                return ResourceManager.GetString("MainWindow_Toolbar_UpdateTermbase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save changes to original termbase.
+        /// </summary>
+        internal static string MainWindow_Toolbar_UpdateTermbase_Tip {
+            get {
+                return ResourceManager.GetString("MainWindow_Toolbar_UpdateTermbase_Tip", resourceCulture);
             }
         }
         

@@ -98,6 +98,38 @@ namespace TME
 				return string.Equals("xlsx", extension, StringComparison.OrdinalIgnoreCase);
 		}
 
+		/// <summary>
+		/// Gives every control under <paramref name="root"/> that shows <see cref="Cursors.Hand"/> the
+		/// system's own hand cursor: on Windows, WinForms draws an old hand cursor of its own. On other
+		/// systems Cursors.Hand already is the system cursor, and nothing is changed.
+		/// </summary>
+		public static void FixControlCursor(Control root)
+		{
+			if (root == null)
+				throw new ArgumentNullException(nameof(root));
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+				return;
+
+			IntPtr handle = LoadCursor(IntPtr.Zero, IDC_HAND);
+			if (handle == IntPtr.Zero)
+				return;
+
+			SetHandCursor(root, new Cursor(handle));
+		}
+
+		private static void SetHandCursor(Control control, Cursor hand)
+		{
+			if (control.Cursor == Cursors.Hand)
+				control.Cursor = hand;
+			foreach (Control child in control.Controls)
+				SetHandCursor(child, hand);
+		}
+
+		private const int IDC_HAND = 32649;
+
+		[System.Runtime.InteropServices.DllImport("user32.dll")]
+		private static extern IntPtr LoadCursor(IntPtr hInstance, int lpCursorName);
+
 		public static bool IsCsvFile(string filePath)
 		{
 			if (string.IsNullOrEmpty(filePath))

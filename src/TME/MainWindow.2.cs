@@ -174,6 +174,7 @@ namespace TME
             }
             else if (LicenseValidator.Instance.ExitApplicationButtonClicked)
             {
+                _closingFromCode = true;
                 this.Close();  //shut down TME
                 return;
             }

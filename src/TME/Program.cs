@@ -25,6 +25,15 @@ internal static class Program
 
     #endregion
 
+    /// <summary>
+    /// The entry point of the program.
+    /// </summary>
+    [STAThread]
+    private static void Main()
+    {
+        RunApp();
+    }
+
     private static void RunApp()
     {
         // The handler is attached before any form is created so exceptions on the UI thread during

@@ -153,7 +153,7 @@ namespace TenTec.Windows.iGridLib
 		/// <summary>Any object the program keeps with the cell; it is not shown.</summary>
 		public object AuxValue { get; set; }
 
-		/// <summary>Index of the image (in the grid's ImageList) drawn before the text; -1 for none.</summary>
+		/// <summary>Index of the image (in the style's or else the grid's ImageList) drawn before the text; -1 for none.</summary>
 		public int ImageIndex
 		{
 			get => _imageIndex;

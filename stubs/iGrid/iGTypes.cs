@@ -89,6 +89,8 @@ namespace TenTec.Windows.iGridLib
 		public Color BackColor { get; set; }
 		/// <summary>Font (null: the grid's).</summary>
 		public Font Font { get; set; }
+		/// <summary>The images that ImageIndex refers to in cells of this style (null: the grid's ImageList).</summary>
+		public System.Windows.Forms.ImageList ImageList { get; set; }
 
 		/// <summary>Returns a copy of this style.</summary>
 		public iGCellStyle Clone()

@@ -737,9 +737,10 @@ namespace TenTec.Windows.iGridLib
 			using (var brush = new SolidBrush(back))
 				e.Graphics.FillRectangle(brush, bounds);
 			int x = bounds.Left + 4;
-			if (cell != null && cell.ImageIndex >= 0 && ImageList != null && cell.ImageIndex < ImageList.Images.Count)
+			ImageList images = Resolve(cell, 0, s => s.ImageList, l => l != null, ImageList);
+			if (cell != null && cell.ImageIndex >= 0 && images != null && cell.ImageIndex < images.Images.Count)
 			{
-				Image image = ImageList.Images[cell.ImageIndex];
+				Image image = images.Images[cell.ImageIndex];
 				e.Graphics.DrawImage(image, x, bounds.Top + (bounds.Height - image.Height) / 2, image.Width, image.Height);
 				x += image.Width + 4;
 			}
@@ -752,16 +753,17 @@ namespace TenTec.Windows.iGridLib
 
 		private void OnViewCellPainting(object sender, DataGridViewCellPaintingEventArgs e)
 		{
-			if (e.RowIndex < 0 || e.RowIndex >= Rows.Count || e.ColumnIndex < 0 || e.ColumnIndex >= Cols.Count || ImageList == null)
+			if (e.RowIndex < 0 || e.RowIndex >= Rows.Count || e.ColumnIndex < 0 || e.ColumnIndex >= Cols.Count)
 				return;
 			iGCell cell = Rows[e.RowIndex].PeekCell(e.ColumnIndex);
-			if (cell == null || cell.ImageIndex < 0 || cell.ImageIndex >= ImageList.Images.Count)
+			ImageList images = Resolve(cell, e.ColumnIndex, s => s.ImageList, l => l != null, ImageList);
+			if (cell == null || images == null || cell.ImageIndex < 0 || cell.ImageIndex >= images.Images.Count)
 				return;
 
 			// Image cells: the image at the left, the text after it.
 			bool selected = (e.State & DataGridViewElementStates.Selected) != 0;
 			e.PaintBackground(e.CellBounds, selected);
-			Image image = ImageList.Images[cell.ImageIndex];
+			Image image = images.Images[cell.ImageIndex];
 			e.Graphics.DrawImage(image, e.CellBounds.Left + 2, e.CellBounds.Top + (e.CellBounds.Height - image.Height) / 2, image.Width, image.Height);
 			var textBounds = new Rectangle(e.CellBounds.Left + image.Width + 6, e.CellBounds.Top,
 				System.Math.Max(0, e.CellBounds.Width - image.Width - 8), e.CellBounds.Height);
