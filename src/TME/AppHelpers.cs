@@ -58,6 +58,14 @@ namespace TME
 			Process.Start(updateUrl);
 		}
 
+		/// <summary>
+		/// The version of the running program (the assembly version), e.g. "1.0.0.0".
+		/// </summary>
+		public static string GetVersionString()
+		{
+			return typeof(AppHelpers).Assembly.GetName().Version.ToString();
+		}
+
 		public static void OpenProductWebsite()
 		{
 			Process.Start(PRODUCT_URL);

@@ -46,11 +46,11 @@ namespace TME
     public void CheckForUpdates(bool doNotCheckRegistry = false)
     {      
       bool check;
-      // A manual check clears the stored next-check date and runs only if no check has been made
-      // in this session. Automatic checks follow the registry date.
+      // A manual check clears the stored next-check date and always runs. Automatic checks
+      // follow the registry date.
       if (doNotCheckRegistry)
       {
-        check = !_updatesChecked;
+        check = true;
         DeleteRegistryValue();
       }
       else
@@ -230,7 +230,7 @@ namespace TME
         RegistryKey key = null;
         try
         {
-          key = baseKey.OpenSubKey(UserSettingsRegKeyName);
+          key = baseKey.OpenSubKey(UserSettingsRegKeyName, true);
           if (key != null)
           {
             RegistryHelpers.DeleteValue(key, AppProperties.NextVersionCheckDateValueName);
