@@ -120,6 +120,29 @@ namespace TME.Tests
         }
 
         [Fact]
+        public void TroubleshooterAndAboutShowTheComputerIdSupportAndTheUnregisteredState()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(LicenseKeyPath, false);
+            LicenseValidator.Instance.CheckLicense();
+            UiThread.Invoke(() =>
+            {
+                using (var dlg = new TroubleshooterDialog { Mode = TroubleshooterLicActivatorMode.LicenseDeactivation })
+                {
+                    Assert.Equal(LicenseValidator.Instance.SystemId, Find<TextBox>(dlg, "txtComputerId").Text);
+                    Assert.Equal(AppHelpers.PRODUCT_SUPPORT_LINK, Find<LinkLabel>(dlg, "lnkSupport").Text);
+                    Assert.Contains("deactivate", Find<Label>(dlg, "lblMessage").Text);
+                }
+                using (var dlg = new AboutDialog())
+                {
+                    Assert.Contains(AppHelpers.GetVersionString(), Find<Label>(dlg, "lblVersion").Text);
+                    Assert.Equal("Not registered", Find<Label>(dlg, "lblLicense").Text);
+                    Assert.Equal("Register...", Find<Button>(dlg, "btnLicense").Text);
+                    Assert.Equal(AboutDialogStatus.None, dlg.Status);
+                }
+            });
+        }
+
+        [Fact]
         public void TheComputerIdIsTheMd5DigestInEightGroups()
         {
             // Lengths around the 56- and 64-byte padding boundaries of MD5.
