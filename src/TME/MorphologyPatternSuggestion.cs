@@ -246,8 +246,8 @@ namespace TME
                 throw new ArgumentNullException("matchingMode");
             if (!Enum.IsDefined(typeof(TermAppCatTool), catTool))
                 throw new ArgumentNullException("catTool");
-            // NotSpecified is a defined value, but it is still refused.
-            if (catTool == TermAppCatTool.NotSpecified)
+            // None is a defined value, but it is still refused.
+            if (catTool == TermAppCatTool.None)
                 throw new InvalidOperationException("CAT tool has not been specified.");
 
             _term = term;

@@ -427,6 +427,10 @@ namespace TME
 				result.Words[i] = word;
 			}
 
+			// A term without a processable word has nothing to edit: it is returned as it is.
+			if (firstProcessableIndex == -1)
+				return _termText.Clone();
+
 			JaldeNia.CAT.FlatTermbases.FlatTbMatchingMode matchingMode = GetMatchingMode();
 			int start = ctlViewer.VariablePartStart;
 			int frozenPartLength = -1;
@@ -461,11 +465,10 @@ namespace TME
 			}
 			else
 			{
-				// The "|" goes that many characters before the text end. "houses" with length 2
-				// becomes "hous|es".
+				// The "|" goes where the variable part starts, before any frozen hyphen. "houses"
+				// with start 4 becomes "hous|es".
 				string txt = ctlViewer.Text;
-				firstWord.Text = txt.Substring(0, txt.Length - frozenPartLength) + "|" +
-					txt.Substring(txt.Length - frozenPartLength);
+				firstWord.Text = txt.Substring(0, start) + "|" + txt.Substring(start);
 			}
 
 			// Word texts are rebuilt from their parts so the edited first part also reaches the
@@ -1041,7 +1044,7 @@ namespace TME
 				if (this._editor == null)
 					return;
 
-				this._editor.CatTool = this._editor.CatTool;
+				this._editor.UpdateMatchingTypes();
 			}
 			#endregion Public methods
 
