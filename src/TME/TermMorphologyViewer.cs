@@ -14,6 +14,7 @@ namespace TME
     internal class TermMorphologyViewer : RichTextBox
     {
         private List<IMorphologyViewerRun> _runs = new List<IMorphologyViewerRun>();
+        private string _rtf;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="TermMorphologyViewer"/> class.
@@ -37,6 +38,20 @@ namespace TME
             {
                 base.Font = value;
                 UpdateRtf();
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the RTF of the control. The getter gives back the RTF as it was set, with its colours
+        /// and marks, so that it can be shown elsewhere (a RichTextBox may write its content in another form).
+        /// </summary>
+        public new string Rtf
+        {
+            get => _rtf ?? base.Rtf;
+            set
+            {
+                _rtf = value;
+                base.Rtf = value;
             }
         }
 

@@ -147,7 +147,7 @@ namespace TME.Tests
         public void SuggestionViewerApplyRaisesApplyButtonClickedWithItsPatternAndMode()
         {
             MorphologyPatternSuggestion viewer = Show(new MorphologyPatternSuggestion());
-            TermText term = Read("сетев|ой адаптер*");
+            TermText term = Read("network adapt|er");
             viewer.SetTerm(term, FlatTbMatchingMode.Custom, TermAppCatTool.MemoQ, null);
             TermText applied = null;
             FlatTbMatchingMode appliedMode = FlatTbMatchingMode.NoPrefix;
@@ -161,9 +161,24 @@ namespace TME.Tests
 
             Assert.Same(term, applied);
             Assert.Equal(FlatTbMatchingMode.Custom, appliedMode);
-            Assert.Equal("сетевой адаптер", Find<RichTextBox>(viewer, "ctlViewer").Text.Trim());
+            // The variable part is marked; Mono keeps such marks for Latin text only.
+            RichTextBox box = Find<RichTextBox>(viewer, "ctlViewer");
+            Assert.Equal("network adapter", box.Text);
+            Assert.Equal(new[] { false, true }, new[] { 12, 13 }.Select(i => { box.Select(i, 1); return box.SelectionFont.Underline; }));
             Assert.Equal("Custom", Find<Label>(viewer, "lblMatchingMode").Text);
             Assert.Throws<InvalidOperationException>(() => viewer.SetTerm(term, FlatTbMatchingMode.Custom, TermAppCatTool.None, null));
+        }
+
+        [Fact]
+        public void TestFormShowsTheCompoundPattern()
+        {
+            using (Form_Tests form = new Form_Tests())
+            {
+                RichTextBox box = Find<RichTextBox>(form, "richTextBox1");
+
+                // The viewer's runs reach the box through its Rtf.
+                Assert.Equal("юла-пила", box.Text.Trim());
+            }
         }
     }
 }
