@@ -244,7 +244,9 @@ namespace TME
 
 		public static string GetHunspellPath()
 		{
-			return Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), @"Dictionaries");
+			// Where there is no entry assembly (a test host's domain), the program's own assembly
+			// gives the same folder.
+			return Path.Combine(Path.GetDirectoryName((Assembly.GetEntryAssembly() ?? typeof(AppHelpers).Assembly).Location), @"Dictionaries");
 		}
 
 		/// <summary>

@@ -98,7 +98,7 @@ namespace TME
 
         /// <summary>
         /// Fills the grid with the terms of the open project: a row for each language (with its
-        /// flag), under it a row for each initial matching type, and under that the terms. The
+        /// flag), under it a row for each initial matching type of its terms, and under that the terms. The
         /// status counter is built anew, and every term starts with its Update box ticked.
         /// </summary>
         private void FillGrid()
@@ -110,8 +110,6 @@ namespace TME
             try
             {
                 this.ctlGrid.Rows.Clear();
-
-                List<FlatTbMatchingMode> modes = _termbaseManager.GetTermInitialMatchingModes().ToList();
 
                 foreach (string langCode in _termbaseManager.GetTermLanguages())
                 {
@@ -127,7 +125,7 @@ namespace TME
                     langRow.Cells[0].Value = TermAppResourceHelpers.GetLocalizedLanguageName(langCode, false, catTool, langCode);
                     langRow.Cells[0].ImageIndex = GetLanguageFlagIndex(langCode, catTool);
 
-                    foreach (FlatTbMatchingMode mode in modes)
+                    foreach (FlatTbMatchingMode mode in langTerms.Select(t => t.OldMatchingMode).Distinct().OrderBy(m => m))
                     {
                         List<TermbaseManagerTermInfo> terms = langTerms.Where(t => t.OldMatchingMode == mode).ToList();
                         if (terms.Count == 0)
