@@ -679,6 +679,15 @@ namespace TME.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Do not show this message again.
+        /// </summary>
+        internal static string HelpBox_DoNotShowThisMessage {
+            get {
+                return ResourceManager.GetString("HelpBox_DoNotShowThisMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Afrikaans.
         /// </summary>
         internal static string Language_Afrikaans_Generic {

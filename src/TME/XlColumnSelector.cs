@@ -773,6 +773,16 @@ namespace TME
             }
         }
 
+        // override tabbing at the end of the grid - go to next control
+        private void ctlColumnGrid_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Tab)
+            {
+                GridHelpers.HandleGridTabKey(ctlColumnGrid, ProcessTabKey, e.Shift);
+                e.Handled = true;
+            }
+        }
+
         // set control positions and dimensions, prefer ClientSize, including layout changes
         // and ClientRectangle, when drawing
         protected override void OnLayout(LayoutEventArgs e)
