@@ -471,6 +471,60 @@ namespace TME.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to OpenAI API key:.
+        /// </summary>
+        internal static string ConfigDialog_OpenAiSettings_ApiKey_Label {
+            get {
+                return ResourceManager.GetString("ConfigDialog_OpenAiSettings_ApiKey_Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default prompt.
+        /// </summary>
+        internal static string ConfigDialog_OpenAiSettings_DefaultPrompt_Button {
+            get {
+                return ResourceManager.GetString("ConfigDialog_OpenAiSettings_DefaultPrompt_Button", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The OpenAI API key is incomplete. Copy the whole key from your OpenAI account, or leave the box empty to work without OpenAI..
+        /// </summary>
+        internal static string ConfigDialog_OpenAiSettings_Message_IncorrectApiKey {
+            get {
+                return ResourceManager.GetString("ConfigDialog_OpenAiSettings_Message_IncorrectApiKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Model:.
+        /// </summary>
+        internal static string ConfigDialog_OpenAiSettings_Model_Label {
+            get {
+                return ResourceManager.GetString("ConfigDialog_OpenAiSettings_Model_Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prompt sent for each term ({language} and {term} are replaced with the language name and the term):.
+        /// </summary>
+        internal static string ConfigDialog_OpenAiSettings_Prompt_Label {
+            get {
+                return ResourceManager.GetString("ConfigDialog_OpenAiSettings_Prompt_Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OpenAI.
+        /// </summary>
+        internal static string ConfigDialog_OpenAiSettings_Tab_Name {
+            get {
+                return ResourceManager.GetString("ConfigDialog_OpenAiSettings_Tab_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Configuration.
         /// </summary>
         internal static string ConfigDialog_Title {

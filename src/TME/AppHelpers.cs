@@ -115,7 +115,7 @@ namespace TME
 			if (extension.Length > 0)
 				extension = extension.Substring(1);
 
-			return string.Equals("csv", extension, StringComparison.OrdinalIgnoreCase);
+			return string.Equals("csv", extension, StringComparison.OrdinalIgnoreCase) || string.Equals("txt", extension, StringComparison.OrdinalIgnoreCase);
 		}
 
 		public static void HandleMemsourceException(MemsourceExcelFlatTbException ex, string filePath)

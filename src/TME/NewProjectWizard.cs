@@ -513,8 +513,7 @@ namespace TME {
                 if (SelectedTool == TermAppCatTool.MemoQ && AppHelpers.IsExcelFile(SelectedFilePath, true)) {
                     SetupColumnSelector();
                     try {
-                        ctlExcelColumnSelector.LoadExcelFile(SelectedFilePath, "");
-                        isValid = true;
+                        isValid = ctlExcelColumnSelector.LoadExcelFile(SelectedFilePath, "");
 
                     } catch (COMException ex) {
                         MessageBox.Show(
@@ -594,6 +593,7 @@ namespace TME {
                 }
 
                 case 5: {
+                    _closingFromCode = true;
                     DialogResult = DialogResult.OK;
                     break;
                 }

@@ -57,6 +57,7 @@ namespace TME
 			FillUserAccountsGrid();
 			FillLanguageList();
 			UpdateSavePatternsList();
+			FillOpenAiSettings();
 			// Reset after all loading and before the change handlers are attached, so Save starts
 			// disabled whatever the fill methods flagged.
 			IsDirty = false;
@@ -68,6 +69,9 @@ namespace TME
 
 				IsDirty = true; 
 			};
+			txtOpenAiApiKey.TextChanged += (sender, args) => { IsDirty = true; };
+			cboOpenAiModel.SelectedIndexChanged += (sender, args) => { IsDirty = true; };
+			txtOpenAiPrompt.TextChanged += (sender, args) => { IsDirty = true; };
 		}
 
 		/// <summary>
@@ -102,6 +106,9 @@ namespace TME
 				case "morpher":
 					index = 2;
 					break;
+				case "openai":
+					index = 3;
+					break;
 			}
 			if (index >= 0)
 				tabControl1.SelectTab(index);
@@ -114,6 +121,7 @@ namespace TME
 			tabGeneralSettings.Text = Properties.Resources.ConfigDialog_General_Tab_Name;
 			tabLangSettings.Text = Properties.Resources.ConfigDialog_LanguageSettings_Tab_Name;
 			tabMorpherSettings.Text = Properties.Resources.ConfigDialog_MorpherSettings_Tab_Name;
+			tabOpenAiSettings.Text = Properties.Resources.ConfigDialog_OpenAiSettings_Tab_Name;
 
 			chkStoreDbFilesInProgDir.Text = Properties.Resources.ConfigDialog_General_OptionUseAppDir_Text;
 			toolTip1.SetToolTip(chkStoreDbFilesInProgDir, Properties.Resources.ConfigDialog_General_OptionUseAppDir_Tooltip);
@@ -149,6 +157,10 @@ namespace TME
 			btnRemoveUser.Text = Properties.Resources.Button_Remove;
 			btnClose.Text = Properties.Resources.Button_Cancel;
 			btnSave.Text = Properties.Resources.Button_Save;
+			lblOpenAiApiKey.Text = Properties.Resources.ConfigDialog_OpenAiSettings_ApiKey_Label;
+			lblOpenAiModel.Text = Properties.Resources.ConfigDialog_OpenAiSettings_Model_Label;
+			lblOpenAiPrompt.Text = Properties.Resources.ConfigDialog_OpenAiSettings_Prompt_Label;
+			btnOpenAiDefaultPrompt.Text = Properties.Resources.ConfigDialog_OpenAiSettings_DefaultPrompt_Button;
 
 			// Relayout the window to accommodate multi-line text in controls.
 			LayoutControls();
@@ -243,6 +255,26 @@ namespace TME
 			else {
 				ctlLanguageOptions.Visible = false;
 			}
+		}
+
+		private void FillOpenAiSettings()
+		{
+			txtOpenAiApiKey.Text = AppProperties.Instance.OpenAiApiKey;
+
+			string model = string.IsNullOrEmpty(AppProperties.Instance.OpenAiModel) ? OpenAiHelpers.GetDefaultModelName() : AppProperties.Instance.OpenAiModel;
+			cboOpenAiModel.Items.Clear();
+			cboOpenAiModel.Items.AddRange(OpenAiHelpers.GetAvailableModelList());
+			// A model set outside the list is offered as well, so Save keeps it.
+			if (!cboOpenAiModel.Items.Contains(model))
+				cboOpenAiModel.Items.Add(model);
+			cboOpenAiModel.SelectedItem = model;
+
+			txtOpenAiPrompt.Text = AppProperties.Instance.OpenAiPromptTemplate;
+		}
+
+		private void OnOpenAiDefaultPromptButtonClick(object sender, EventArgs e)
+		{
+			txtOpenAiPrompt.Text = OpenAiHelpers.DefaultPrompt;
 		}
 
 		private void InitializeUserAccountsGrid()
@@ -581,6 +613,22 @@ namespace TME
 		/// </summary>
 		private void OnSaveButtonClick(object sender, EventArgs e)
 		{
+			// The OpenAI settings are checked first, so a refused value saves nothing. A blank key
+			// is accepted: OpenAI is then not used.
+			OpenAiApiKeyCheckStatus keyStatus = OpenAiHelpers.CheckValidApiKey(txtOpenAiApiKey.Text);
+			if (keyStatus != OpenAiApiKeyCheckStatus.Success && keyStatus != OpenAiApiKeyCheckStatus.Blank) {
+				tabControl1.SelectTab(tabOpenAiSettings);
+				MessageBox.Show(Properties.Resources.ConfigDialog_OpenAiSettings_Message_IncorrectApiKey,
+				                Properties.Resources.AppTitle,
+				                MessageBoxButtons.OK,
+				                MessageBoxIcon.Warning);
+				return;
+			}
+			if (!OpenAiHelpers.IsValidPrompt(txtOpenAiPrompt.Text, true)) {
+				tabControl1.SelectTab(tabOpenAiSettings);
+				return;
+			}
+
 			AppProperties.Instance.StoreDatabaseFilesInProgramDirectory = chkStoreDbFilesInProgDir.Checked;
 
 			var saveChangesInDbRegResult = (DoNotAskMeAgainDialogResult)ListHelpers.GetSelectedItemData(cboSavePatternsInDb, (int)DoNotAskMeAgainDialogResult.Ask);
@@ -621,6 +669,10 @@ namespace TME
 					}
 				}
 			}
+
+			AppProperties.Instance.OpenAiApiKey = txtOpenAiApiKey.Text.Trim();
+			AppProperties.Instance.OpenAiModel = cboOpenAiModel.Text;
+			AppProperties.Instance.OpenAiPromptTemplate = txtOpenAiPrompt.Text;
 
 			var languageOptions = AppProperties.Instance.LanguageOptions;
 			if (_languageOptions != null) {
@@ -732,10 +784,19 @@ namespace TME
 			this.horizontalSeparator1 = new JaldeNia.UI.HorizontalSeparator();
 			this.iGrid2RowTextColCellStyle = new TenTec.Windows.iGridLib.iGCellStyle(true);
 			this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
+			this.tabOpenAiSettings = new System.Windows.Forms.TabPage();
+			this.lblOpenAiApiKey = new System.Windows.Forms.Label();
+			this.txtOpenAiApiKey = new System.Windows.Forms.TextBox();
+			this.lblOpenAiModel = new System.Windows.Forms.Label();
+			this.cboOpenAiModel = new System.Windows.Forms.ComboBox();
+			this.lblOpenAiPrompt = new System.Windows.Forms.Label();
+			this.txtOpenAiPrompt = new System.Windows.Forms.TextBox();
+			this.btnOpenAiDefaultPrompt = new System.Windows.Forms.Button();
 			this.tabControl1.SuspendLayout();
 			this.tabGeneralSettings.SuspendLayout();
 			this.tabLangSettings.SuspendLayout();
 			this.tabMorpherSettings.SuspendLayout();
+			this.tabOpenAiSettings.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.ctlUserAccounts)).BeginInit();
 			this.SuspendLayout();
 			// 
@@ -747,6 +808,7 @@ namespace TME
 			this.tabControl1.Controls.Add(this.tabGeneralSettings);
 			this.tabControl1.Controls.Add(this.tabLangSettings);
 			this.tabControl1.Controls.Add(this.tabMorpherSettings);
+			this.tabControl1.Controls.Add(this.tabOpenAiSettings);
 			this.tabControl1.Location = new System.Drawing.Point(10, 10);
 			this.tabControl1.Name = "tabControl1";
 			this.tabControl1.SelectedIndex = 0;
@@ -906,6 +968,87 @@ namespace TME
 			this.ctlUserAccounts.AfterCommitEdit += new TenTec.Windows.iGridLib.iGAfterCommitEditEventHandler(this.OnAfterCommitEditUserGrid);
 			this.ctlUserAccounts.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OnUserGridKeyDown);
 			// 
+			// tabOpenAiSettings
+			// 
+			this.tabOpenAiSettings.Controls.Add(this.btnOpenAiDefaultPrompt);
+			this.tabOpenAiSettings.Controls.Add(this.txtOpenAiPrompt);
+			this.tabOpenAiSettings.Controls.Add(this.lblOpenAiPrompt);
+			this.tabOpenAiSettings.Controls.Add(this.cboOpenAiModel);
+			this.tabOpenAiSettings.Controls.Add(this.lblOpenAiModel);
+			this.tabOpenAiSettings.Controls.Add(this.txtOpenAiApiKey);
+			this.tabOpenAiSettings.Controls.Add(this.lblOpenAiApiKey);
+			this.tabOpenAiSettings.Location = new System.Drawing.Point(4, 24);
+			this.tabOpenAiSettings.Name = "tabOpenAiSettings";
+			this.tabOpenAiSettings.Padding = new System.Windows.Forms.Padding(3);
+			this.tabOpenAiSettings.Size = new System.Drawing.Size(690, 272);
+			this.tabOpenAiSettings.TabIndex = 3;
+			this.tabOpenAiSettings.Text = "OpenAI";
+			this.tabOpenAiSettings.UseVisualStyleBackColor = true;
+			// 
+			// lblOpenAiApiKey
+			// 
+			this.lblOpenAiApiKey.AutoSize = true;
+			this.lblOpenAiApiKey.Location = new System.Drawing.Point(3, 7);
+			this.lblOpenAiApiKey.Name = "lblOpenAiApiKey";
+			this.lblOpenAiApiKey.Size = new System.Drawing.Size(98, 15);
+			this.lblOpenAiApiKey.TabIndex = 0;
+			this.lblOpenAiApiKey.Text = "OpenAI API key:";
+			// 
+			// txtOpenAiApiKey
+			// 
+			this.txtOpenAiApiKey.Location = new System.Drawing.Point(7, 25);
+			this.txtOpenAiApiKey.Name = "txtOpenAiApiKey";
+			this.txtOpenAiApiKey.Size = new System.Drawing.Size(677, 21);
+			this.txtOpenAiApiKey.TabIndex = 1;
+			// 
+			// lblOpenAiModel
+			// 
+			this.lblOpenAiModel.AutoSize = true;
+			this.lblOpenAiModel.Location = new System.Drawing.Point(3, 55);
+			this.lblOpenAiModel.Name = "lblOpenAiModel";
+			this.lblOpenAiModel.Size = new System.Drawing.Size(44, 15);
+			this.lblOpenAiModel.TabIndex = 2;
+			this.lblOpenAiModel.Text = "Model:";
+			// 
+			// cboOpenAiModel
+			// 
+			this.cboOpenAiModel.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.cboOpenAiModel.FormattingEnabled = true;
+			this.cboOpenAiModel.Location = new System.Drawing.Point(7, 73);
+			this.cboOpenAiModel.Name = "cboOpenAiModel";
+			this.cboOpenAiModel.Size = new System.Drawing.Size(250, 23);
+			this.cboOpenAiModel.TabIndex = 3;
+			// 
+			// lblOpenAiPrompt
+			// 
+			this.lblOpenAiPrompt.AutoSize = true;
+			this.lblOpenAiPrompt.Location = new System.Drawing.Point(3, 105);
+			this.lblOpenAiPrompt.MaximumSize = new System.Drawing.Size(680, 0);
+			this.lblOpenAiPrompt.Name = "lblOpenAiPrompt";
+			this.lblOpenAiPrompt.Size = new System.Drawing.Size(52, 15);
+			this.lblOpenAiPrompt.TabIndex = 4;
+			this.lblOpenAiPrompt.Text = "Prompt:";
+			// 
+			// txtOpenAiPrompt
+			// 
+			this.txtOpenAiPrompt.Location = new System.Drawing.Point(7, 141);
+			this.txtOpenAiPrompt.Multiline = true;
+			this.txtOpenAiPrompt.Name = "txtOpenAiPrompt";
+			this.txtOpenAiPrompt.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+			this.txtOpenAiPrompt.Size = new System.Drawing.Size(677, 90);
+			this.txtOpenAiPrompt.TabIndex = 5;
+			// 
+			// btnOpenAiDefaultPrompt
+			// 
+			this.btnOpenAiDefaultPrompt.AutoSize = true;
+			this.btnOpenAiDefaultPrompt.Location = new System.Drawing.Point(7, 237);
+			this.btnOpenAiDefaultPrompt.Name = "btnOpenAiDefaultPrompt";
+			this.btnOpenAiDefaultPrompt.Size = new System.Drawing.Size(120, 27);
+			this.btnOpenAiDefaultPrompt.TabIndex = 6;
+			this.btnOpenAiDefaultPrompt.Text = "Default prompt";
+			this.btnOpenAiDefaultPrompt.UseVisualStyleBackColor = true;
+			this.btnOpenAiDefaultPrompt.Click += new System.EventHandler(this.OnOpenAiDefaultPromptButtonClick);
+			// 
 			// btnClose
 			// 
 			this.btnClose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
@@ -972,6 +1115,8 @@ namespace TME
 			this.tabLangSettings.PerformLayout();
 			this.tabMorpherSettings.ResumeLayout(false);
 			this.tabMorpherSettings.PerformLayout();
+			this.tabOpenAiSettings.ResumeLayout(false);
+			this.tabOpenAiSettings.PerformLayout();
 			((System.ComponentModel.ISupportInitialize)(this.ctlUserAccounts)).EndInit();
 			this.ResumeLayout(false);
 
@@ -1000,5 +1145,13 @@ namespace TME
 		private System.Windows.Forms.ToolTip toolTip1;
 		private System.Windows.Forms.ComboBox cboSavePatternsInDb;
 		private System.Windows.Forms.Label lblSavePatternsInDb;
+		private System.Windows.Forms.TabPage tabOpenAiSettings;
+		private System.Windows.Forms.Label lblOpenAiApiKey;
+		private System.Windows.Forms.TextBox txtOpenAiApiKey;
+		private System.Windows.Forms.Label lblOpenAiModel;
+		private System.Windows.Forms.ComboBox cboOpenAiModel;
+		private System.Windows.Forms.Label lblOpenAiPrompt;
+		private System.Windows.Forms.TextBox txtOpenAiPrompt;
+		private System.Windows.Forms.Button btnOpenAiDefaultPrompt;
 	}
 }
