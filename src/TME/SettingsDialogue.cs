@@ -705,6 +705,8 @@ namespace TME
 			if (!CanCloseDialogue())
 				return;
 
+			// Answered; OnFormClosing does not ask again (Mono reports this close as UserClosing).
+			IsDirty = false;
 			this.DialogResult = DialogResult.Cancel;
 		}
 

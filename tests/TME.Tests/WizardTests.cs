@@ -289,6 +289,9 @@ namespace TME.Tests
                     timer.Stop();
                     timer.Dispose();
                 }
+                // Steps that wait for the form to close may find it closed already.
+                while (failure == null && done < list.Count && list[done]())
+                    done++;
             });
             if (failure != null)
                 throw new Exception("Form step failed", failure);
