@@ -1009,6 +1009,12 @@ namespace TME
             string dicPath = System.IO.Path.Combine(hunspellPath, baseName + ".dic");
             string affPath = System.IO.Path.Combine(hunspellPath, baseName + ".aff");
 
+            // A language whose dictionary is not installed gets no Hunspell suggestions.
+            if (!System.IO.File.Exists(dicPath) || !System.IO.File.Exists(affPath))
+            {
+                return null;
+            }
+
             HunspellTermTextMorphologyInfoGenerator result = null;
             Hunspell hunspell = null;
             try

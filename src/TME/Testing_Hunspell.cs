@@ -606,7 +606,7 @@ namespace TME
 				case LoadMorphologyProgressEvent.TermSkipped:
 				case LoadMorphologyProgressEvent.ProcessingTerm:
 					break;
-				case LoadMorphologyProgressEvent.SentensesAreProcessed:
+				case LoadMorphologyProgressEvent.Progress:
 					break;
 			}
 		}
