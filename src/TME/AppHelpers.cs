@@ -58,6 +58,14 @@ namespace TME
 			Process.Start(updateUrl);
 		}
 
+		/// <summary>
+		/// The version of the running program (the assembly version), e.g. "1.0.0.0".
+		/// </summary>
+		public static string GetVersionString()
+		{
+			return typeof(AppHelpers).Assembly.GetName().Version.ToString();
+		}
+
 		public static void OpenProductWebsite()
 		{
 			Process.Start(PRODUCT_URL);
@@ -325,6 +333,11 @@ namespace TME
 		public static string GetMorpherDbPath()
 		{
 			return GetUserAppFilePath("morpher.db");
+		}
+
+		public static string GetOpenAiDbPath()
+		{
+			return GetUserAppFilePath("openai.db");
 		}
 
 		/// <summary>
