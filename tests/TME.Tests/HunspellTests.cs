@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using JaldeNia.CAT.FlatTermbases;
 using JaldeNia.Globalization.WordBreaker;
 using JaldeNia.Morphology;
 using JaldeNia.Morphology.Hunspell;
@@ -133,6 +134,20 @@ namespace TME.Tests
             Assert.Equal(new[] { "walk", "walked", "walks" }, info.WordForms[walked].OrderBy(f => f, StringComparer.Ordinal));
             Assert.Equal(MorphologyTermWordProblemFlags.NoProblems, info.WordComponentProblemFlags[walked][0]);
             Assert.Null(info.WordForms[WordIndex(term, " ")]);
+        }
+
+        [Fact]
+        public void GeneratorFormsGiveThePatternOfAOneWordTerm()
+        {
+            string dic = WriteDictionary("en_test", EnglishAff, "2\nwalk/SD\nfly/S\n");
+            TermText term = ReadTerm("walks");
+
+            TermTextMorphologyInfo info = CreateGenerator(dic).GetInfo(term);
+            FlatTbMatchingMode mode;
+            AppHelpers.AddSpecialSymbols(term, TermAppCatTool.MemoQ, info, out mode);
+
+            Assert.Equal("walk|s", term.Text);
+            Assert.Equal(FlatTbMatchingMode.Custom, mode);
         }
 
         [Fact]
