@@ -1,0 +1,4 @@
+using Xunit;
+
+// Mono's WinForms is not safe to drive from several test threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
