@@ -360,6 +360,12 @@ namespace TME
                         // After an IpBlocked error, anyWebExceptionTimeout stays true for the rest
                         // of the loop. All later terms then query Morpher in cache-only mode.
                         List<TermbaseManagerSuggestion> suggestions = GetTermSuggestions(termText, t.Language, out morpherException, out openAiException, out engineOptions, sqliteConnection, progress, UseMorpher && !anyWebExceptionTimeout);
+
+                        if (suggestions == null)
+                        {
+                            suggestions = new List<TermbaseManagerSuggestion>();
+                        }
+
                         if (morpherException != null)
                         {
                             MorpherException me = morpherException as MorpherException;

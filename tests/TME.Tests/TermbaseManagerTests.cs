@@ -229,5 +229,48 @@ namespace TME.Tests
         {
             RunInHostDomain(nameof(MemsourceExcelProject));
         }
+
+        private static MemoqCsvTermbaseManager CsvManager(params string[] entries)
+        {
+            string path = TempPath(".csv");
+            File.WriteAllLines(path, new[] { "Entry_ID;English;Term_Info;German;Term_Info" }.Concat(entries), Encoding.UTF8);
+            return new MemoqCsvTermbaseManager { FilePath = path, UseMorpher = false, SelectedLanguageOptions = Options() };
+        }
+
+        [Fact]
+        public void CanStartProcessingRefusesAProjectWithNoLanguages()
+        {
+            MemoqCsvTermbaseManager manager = CsvManager("1;house;\"CasePermissive;HalfPrefix\";Haus;\"CasePermissive;HalfPrefix\"");
+            Assert.False(manager.CanStartProcessing());
+
+            manager.SelectedLanguages = new List<string>();
+            Assert.False(manager.CanStartProcessing());
+
+            manager.SelectedLanguages = new List<string> { "eng" };
+            Assert.True(manager.CanStartProcessing());
+        }
+
+        [Fact]
+        public void ATermWhoseLanguageHasNoProgramCodeGetsNoSuggestionsAndTheOthersGoOn()
+        {
+            MemoqCsvTermbaseManager manager = CsvManager(
+                "1;house;\"CasePermissive;HalfPrefix\";Haus;\"CasePermissive;HalfPrefix\"",
+                "2;NATO;\"CasePermissive;HalfPrefix\";NATO;\"CasePermissive;HalfPrefix\"");
+            manager.SelectedLanguages = new List<string> { "eng" };
+            // A language added to the selected list after it was handed over has no program
+            // language code: its terms are parsed but no engine is set up for them.
+            manager.SelectedLanguages.Add("ger");
+            Assert.True(manager.ReadTb(CancellationToken.None, null));
+            Assert.True(manager.ParseTerms(CancellationToken.None, null));
+
+            Assert.Equal(LoadMorphologySuggestionsResult.Success, manager.LoadSuggestions(CancellationToken.None, null));
+
+            List<TermbaseManagerTermInfo> terms = manager.GetTerms(null).ToList();
+            Assert.Equal(new[] { "eng", "ger", "eng", "ger" }, terms.Select(t => t.Language));
+            Assert.Equal(0, terms[1].GetSuggestionCount());
+            Assert.Equal(0, terms[3].GetSuggestionCount());
+            Assert.Equal("NATO", terms[3].NewTerm.Text);
+            Assert.Equal(TermAppSuggestionSource.Acronym, terms[2].NewTermSource);
+        }
     }
 }
