@@ -360,6 +360,12 @@ namespace TME
                         // After an IpBlocked error, anyWebExceptionTimeout stays true for the rest
                         // of the loop. All later terms then query Morpher in cache-only mode.
                         List<TermbaseManagerSuggestion> suggestions = GetTermSuggestions(termText, t.Language, out morpherException, out openAiException, out engineOptions, sqliteConnection, progress, UseMorpher && !anyWebExceptionTimeout);
+
+                        if (suggestions == null)
+                        {
+                            suggestions = new List<TermbaseManagerSuggestion>();
+                        }
+
                         if (morpherException != null)
                         {
                             MorpherException me = morpherException as MorpherException;
@@ -1008,6 +1014,12 @@ namespace TME
             // name.
             string dicPath = System.IO.Path.Combine(hunspellPath, baseName + ".dic");
             string affPath = System.IO.Path.Combine(hunspellPath, baseName + ".aff");
+
+            // A language whose dictionary is not installed gets no Hunspell suggestions.
+            if (!System.IO.File.Exists(dicPath) || !System.IO.File.Exists(affPath))
+            {
+                return null;
+            }
 
             HunspellTermTextMorphologyInfoGenerator result = null;
             Hunspell hunspell = null;
