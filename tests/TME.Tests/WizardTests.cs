@@ -25,11 +25,18 @@ namespace TME.Tests
                 "1;house;Noun;дом;Noun",
             }, Encoding.UTF8);
             var pages = new List<int>();
+            bool nextWithoutFile = true;
 
             NewProjectWizard wizard = RunWizard(w => new List<Func<bool>>
             {
                 () => FormDriver.Click(w, "btnNext"),
-                () => w.PageIndex == 1 && !Find<Button>(w, "btnNext").Enabled && FormDriver.Click(w, "btnFileLocation"),
+                () =>
+                {
+                    if (w.PageIndex != 1)
+                        return false;
+                    nextWithoutFile = Find<Button>(w, "btnNext").Enabled;
+                    return FormDriver.Click(w, "btnFileLocation");
+                },
                 () => FormDriver.ChooseFile(path),
                 () => Find<Button>(w, "btnNext").Enabled && FormDriver.Click(w, "btnNext"),
                 () => w.PageIndex == 2 && FormDriver.Click(w, "btnNext"),
@@ -38,6 +45,7 @@ namespace TME.Tests
                 () => { pages.Add(w.PageIndex); return FormDriver.Click(w, "btnNext"); },
             });
 
+            Assert.False(nextWithoutFile);
             Assert.Equal(new[] { 4, 5 }, pages);
             Assert.Equal(TermAppCatTool.MemoQ, wizard.SelectedTool);
             Assert.Equal(path, wizard.SelectedFilePath);
@@ -200,6 +208,38 @@ namespace TME.Tests
                 AppProperties.Instance.MorpherUsers.AddRange(savedUsers);
                 AppProperties.Instance.SaveFile();
             }
+        }
+
+        [Fact]
+        public void TheExportLinkShowsTheToolsInstructionsInAHelpBox()
+        {
+            var texts = new List<string>();
+            int pictures = 0;
+
+            RunWizard(w => new List<Func<bool>>
+            {
+                () =>
+                {
+                    var handler = typeof(NewProjectWizard).GetMethod("OnExportTermbaseInstructionsLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic);
+                    w.BeginInvoke((MethodInvoker)(() => handler.Invoke(w, new object[] { null, null })));
+                    return true;
+                },
+                () =>
+                {
+                    var box = Application.OpenForms.OfType<JaldeNia.UI.HelpBox>().SingleOrDefault();
+                    if (box == null)
+                        return false;
+                    var content = box.Controls.Find("pnlContent", true).Single().Controls;
+                    texts.AddRange(content.OfType<Label>().Select(l => l.Text));
+                    pictures = content.OfType<PictureBox>().Count();
+                    Assert.False(box.Controls.Find("chkDoNotShowThisMessage", true).Single().Visible);
+                    return FormDriver.Click(box, "btnClose");
+                },
+                () => !Application.OpenForms.OfType<JaldeNia.UI.HelpBox>().Any() && FormDriver.Click(w, "btnCancel"),
+            }, DialogResult.Cancel);
+
+            Assert.Equal(new[] { Properties.Resources.Help_MemoqExport_Title, Properties.Resources.Help_MemoqExport_Step0, Properties.Resources.Help_MemoqExport_Description }, texts);
+            Assert.Equal(1, pictures);
         }
 
         [Fact]
