@@ -76,6 +76,7 @@ namespace TME.Tests
             string refusal = null;
             int pageAfterRefusal = -1;
             bool optionsNextEnabledWithNoLanguage = true;
+            List<string> delimitedCells = null;
 
             NewProjectWizard wizard = RunWizard(w => new List<Func<bool>>
             {
@@ -107,7 +108,16 @@ namespace TME.Tests
                     list.SetItemChecked(1, true);
                     return FormDriver.Click(w, "btnNext");
                 },
-                () => w.PageIndex == 3 && Set(Find<CheckBox>(w, "chkSeparateTerms"), true) && FormDriver.Click(w, "btnNext"),
+                () => w.PageIndex == 3 && Set(Find<CheckBox>(w, "chkSeparateTerms"), true) && FormDriver.Click(w, "btnOptionSplitTermsPreview"),
+                () =>
+                {
+                    var preview = Application.OpenForms.OfType<DelimiterMatchesPreview>().SingleOrDefault();
+                    if (preview == null)
+                        return false;
+                    delimitedCells = Find<ListBox>(preview, "lstPreview").Items.Cast<object>().Select(i => i.ToString()).ToList();
+                    return FormDriver.Click(preview, "btnClose");
+                },
+                () => !Application.OpenForms.OfType<DelimiterMatchesPreview>().Any() && FormDriver.Click(w, "btnNext"),
                 () => w.PageIndex == 5 && FormDriver.Click(w, "btnNext"),
             });
 
@@ -119,6 +129,7 @@ namespace TME.Tests
             Assert.Equal(new[] { "1:en", "2:de" }, wizard.ExcelColumnLanguageMappings.Select(m => m.ColumnIndex + ":" + m.LanguageCode));
             Assert.True(wizard.ExcelFirstRowHasColumnNames);
             Assert.Equal(new[] { "de", "en" }, wizard.SelectedLanguageOptions.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "house; home" }, delimitedCells);
             Assert.Equal(";", wizard.AdditionalOptions["SplitTermTextDelimiter"]);
             Assert.False(wizard.UseMorpher);
             wizard.Dispose();
