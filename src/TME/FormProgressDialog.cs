@@ -441,7 +441,7 @@ namespace TME
       var loadSuggestionsProgress = new Progress<LoadMorphologyProgressInfo>(this.ReportLoadSuggestionsProgress);
       var loadSuggestionsTask = new Task<LoadMorphologySuggestionsResult>(
         () => {
-          return(this.TermbaseProcessor.LoadSuggestions(this._cancellationTokenSource.Token, loadSuggestionsProgress, retryingMorpherUserCreds:false));
+          return(this.TermbaseProcessor.LoadSuggestions(this._cancellationTokenSource.Token, loadSuggestionsProgress, resume:false));
         },
         this._cancellationTokenSource.Token,
         TaskCreationOptions.LongRunning);
@@ -503,7 +503,7 @@ namespace TME
         loadSuggestionsProgress = new Progress<LoadMorphologyProgressInfo>(this.ReportLoadSuggestionsProgress);
         var loadSuggestionsTask = new Task<LoadMorphologySuggestionsResult>(
           () => {
-            return(this.TermbaseProcessor.LoadSuggestions(this._cancellationTokenSource.Token, loadSuggestionsProgress, retryingMorpherUserCreds:true));
+            return(this.TermbaseProcessor.LoadSuggestions(this._cancellationTokenSource.Token, loadSuggestionsProgress, resume:true));
           },
           this._cancellationTokenSource.Token,
           TaskCreationOptions.LongRunning);
@@ -640,7 +640,7 @@ namespace TME
     {
       switch (info.Event)
       {
-        case LoadMorphologyProgressEvent.ProgressOnly:
+        case LoadMorphologyProgressEvent.Progress:
           if (this._progressHandler != null) {
             this._progressHandler.IncrementUpTo(info.Value);
           }
