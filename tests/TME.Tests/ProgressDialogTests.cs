@@ -80,6 +80,7 @@ namespace TME.Tests
                 {
                     var timer = new Timer { Interval = 100 };
                     DateTime started = DateTime.Now;
+                    bool closing = false;
                     timer.Tick += (s, e) =>
                     {
                         Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == Properties.Resources.ProgressDialogue_Prompt_CancelOperation_Title);
@@ -91,8 +92,16 @@ namespace TME.Tests
                         if (onTick != null && onTick(dlg))
                             return;
                         Button close = Find<Button>(dlg, "btnCancel");
-                        if ((close.Enabled && close.Text == Properties.Resources.Button_Close && dlg.Visible) || DateTime.Now - started > TimeSpan.FromSeconds(60))
-                            close.PerformClick();
+                        if (close.Enabled && close.Text == Properties.Resources.Button_Close && !closing)
+                        {
+                            closing = true;
+                            Click(close);
+                        }
+                        else if (DateTime.Now - started > TimeSpan.FromSeconds(60) && !closing)
+                        {
+                            closing = true;
+                            dlg.BeginInvoke((MethodInvoker)dlg.Close);
+                        }
                     };
                     timer.Start();
                     dlg.ShowDialog();
@@ -101,6 +110,15 @@ namespace TME.Tests
                     return (Find<Label>(dlg, "lblMessage").Text, ReadLog(dlg), dlg.TermbaseProcessor);
                 }
             });
+        }
+
+        /// <summary>
+        /// Clicks the button after the timer's tick has returned: Mono does not tick a timer again
+        /// while its handler runs, and the click may open a message box that the timer answers.
+        /// </summary>
+        private static void Click(Button button)
+        {
+            button.BeginInvoke((MethodInvoker)button.PerformClick);
         }
 
         /// <summary>
@@ -129,6 +147,71 @@ namespace TME.Tests
             Assert.Equal(new[] { "налоговая декларация", "книга" }, russian.Select(t => t.OldTerm.Text));
             Assert.All(russian, t => Assert.Equal(TermAppSuggestionSource.Morpher, t.NewTermSource));
             Assert.All(russian, t => Assert.NotNull(t.GetSuggestion(TermAppSuggestionSource.Morpher)));
+        }
+        [Fact]
+        public void AQuotaFailureAsksForAnotherAccountAndTheRunResumesWhereItStopped()
+        {
+            var exhausted = new MorpherUser("exhausted", LocalMorpherServiceFixture.ExhaustedToken);
+            var good = new MorpherUser("good", LocalMorpherServiceFixture.GoodToken);
+            MemoqCsvTermbaseManager manager = CreateManager(new[] { new[] { "tax return", "налоговая декларация" }, new[] { "book", "книга" } },
+                exhausted, new List<MorpherUser> { exhausted, MorpherUser.GetAnonymousUser(), good });
+            List<string> offered = null;
+            string failure = null;
+
+            var (heading, log, processor) = Run(manager, dlg =>
+            {
+                MorpherUsernameSelector selector = Application.OpenForms.OfType<MorpherUsernameSelector>().FirstOrDefault(f => f.Visible);
+                if (selector == null)
+                    return false;
+                ComboBox users = Find<ComboBox>(selector, "cboUsers");
+                offered = users.Items.Cast<object>().Select(Convert.ToString).ToList();
+                failure = Find<Label>(selector, "lblFailure").Text;
+                users.SelectedIndex = offered.IndexOf("good");
+                Find<Button>(selector, "btnContinue").PerformClick();
+                return true;
+            });
+
+            // The account that failed is not offered again.
+            Assert.Equal(new[] { "< Anonymous user >", "good" }, offered);
+            Assert.Contains("\"exhausted\"", failure);
+            Assert.Same(manager, processor);
+            Assert.Same(good, manager.MorpherUser);
+            Assert.Equal(MorpherFailureReason.QuotaExceeded, exhausted.LastFailureReason);
+            Assert.All(manager.GetTerms(null, "rus"), t => Assert.Equal(TermAppSuggestionSource.Morpher, t.NewTermSource));
+            // The English term before the failing one was processed once: the run resumed at the
+            // Russian term rather than starting again.
+            Assert.Single(log, line => line.EndsWith(": tax return"));
+            Assert.Equal(2, log.Count(line => line.EndsWith(": налоговая декларация")));
+            Assert.Equal(Properties.Resources.ProgressDialogue_Heading_FinishedWithErrors, heading);
+        }
+
+        [Fact]
+        public void CancellingByClosingTheWindowStopsTheRun()
+        {
+            var anonymous = MorpherUser.GetAnonymousUser();
+            var entries = Enumerable.Range(0, 400).Select(i => new[] { "word", "слово" + (char)('а' + i % 32) + (char)('а' + i / 32) }).ToList();
+            MemoqCsvTermbaseManager manager = CreateManager(entries, anonymous, new List<MorpherUser> { anonymous });
+            bool cancelAsked = false;
+
+            var (heading, log, processor) = Run(manager, dlg =>
+            {
+                // Close the window once suggestions are loading (the bar starts that step at 20 %);
+                // the dialogue asks, cancels the run and closes when the run has stopped.
+                if (cancelAsked || Find<ProgressBar>(dlg, "progressBar1").Value < 20)
+                    return false;
+                cancelAsked = true;
+                dlg.BeginInvoke((MethodInvoker)dlg.Close);
+                return true;
+            });
+
+            Assert.True(cancelAsked);
+            Assert.Equal(Properties.Resources.ProgressDialogue_Heading_Cancelled, heading);
+            Assert.Contains(Properties.Resources.ProgressDialogue_Cancelling, log);
+            // A cancel while suggestions load keeps the parsed termbase; the terms after the stop
+            // have no suggestion.
+            Assert.Same(manager, processor);
+            Assert.Equal(800, manager.GetTermCount());
+            Assert.Contains(manager.GetTerms(null, "rus"), t => t.NewTermSource == TermAppSuggestionSource.None);
         }
     }
 }
