@@ -12,13 +12,14 @@ using JaldeNia.Morphology;
 using Microsoft.Win32;
 using TenTec.Windows.iGridLib;
 using Xunit;
+using static TME.Tests.LicensingTests;
 
 namespace TME.Tests
 {
     /// <summary>
     /// The main window's jobs, driven through its own handlers on a memoQ CSV project. The project
     /// is set up as CreateTermbaseManagerFromWizard sets it up and handed to OpenProject; the
-    /// window's dialogs are answered from the test.
+    /// window's dialogs are answered from the test. Everything runs on the tests' UI thread.
     /// </summary>
     public class MainWindowTests : IDisposable
     {
@@ -166,219 +167,246 @@ namespace TME.Tests
         [Fact]
         public void NewMemoqCsvProjectFillsTheGridWithOneGroupPerLanguage()
         {
-            using (MainWindow window = OpenProject())
+            UiThread.Invoke(() =>
             {
-                var grid = Get<iGrid>(window, "ctlGrid");
-                var langStyle = Get<iGCellStyle>(window, "_langGroupingRowCellStyle");
-                var languageRows = grid.Rows.Where(r => r.Type != iGRowType.Data && r.Cells[0].Style == langStyle).ToList();
+                using (MainWindow window = OpenProject())
+                {
+                    var grid = Get<iGrid>(window, "ctlGrid");
+                    var langStyle = Get<iGCellStyle>(window, "_langGroupingRowCellStyle");
+                    var languageRows = grid.Rows.Where(r => r.Type != iGRowType.Data && r.Cells[0].Style == langStyle).ToList();
 
-                Assert.Equal(2, languageRows.Count);
-                Assert.All(languageRows, r => Assert.True(r.Cells[0].ImageIndex >= 0));
-                Assert.Equal(4, DataRows(window).Count);
-                Assert.Equal(new[] { "книга", "лампа", "книга", "лампа" }, DataRows(window).Select(r => r.Cells[5].Value));
-                Assert.True(Get<SplitContainer>(window, "pnlMainContainer").Visible);
-                Assert.StartsWith("4 ", Status(window, "statusPanelCompleteTermCount"));
-            }
+                    Assert.Equal(2, languageRows.Count);
+                    Assert.All(languageRows, r => Assert.True(r.Cells[0].ImageIndex >= 0));
+                    Assert.Equal(4, DataRows(window).Count);
+                    Assert.Equal(new[] { "книга", "лампа", "книга", "лампа" }, DataRows(window).Select(r => r.Cells[5].Value));
+                    Assert.True(Get<SplitContainer>(window, "pnlMainContainer").Visible);
+                    Assert.StartsWith("4 ", Status(window, "statusPanelCompleteTermCount"));
+                }
+            });
         }
 
         [Fact]
         public void SelectingARowShowsItsPatternInTheEditor()
         {
-            using (MainWindow window = OpenProject(applySuggestions: true))
+            UiThread.Invoke(() =>
             {
-                iGRow row = DataRows(window)[0];
-                Select(window, row);
+                using (MainWindow window = OpenProject(applySuggestions: true))
+                {
+                    iGRow row = DataRows(window)[0];
+                    Select(window, row);
 
-                var editor = Get<SingleWordTermMorphologyEditor>(window, "singleWordTermEditor");
-                Assert.True(editor.Visible);
-                Assert.Equal(Info(row).NewTerm.Text, editor.GetTerm().Text);
-                Assert.Contains("|", editor.GetTerm().Text);
-                Assert.Equal(Properties.Resources.PatternSource_Hunspell, Get<Label>(window, "lblEditorTitlePatternSource").Text);
-            }
+                    var editor = Get<SingleWordTermMorphologyEditor>(window, "singleWordTermEditor");
+                    Assert.True(editor.Visible);
+                    Assert.Equal(Info(row).NewTerm.Text, editor.GetTerm().Text);
+                    Assert.Contains("|", editor.GetTerm().Text);
+                    Assert.Equal(Properties.Resources.PatternSource_Hunspell, Get<Label>(window, "lblEditorTitlePatternSource").Text);
+                }
+            });
         }
 
         [Fact]
         public void AnEditMarksTheRowChangedAndCountsItInTheStatusBar()
         {
-            using (MainWindow window = OpenProject())
+            UiThread.Invoke(() =>
             {
-                iGRow row = DataRows(window)[0];
-                Select(window, row);
-                Assert.Equal(string.Empty, Status(window, "statusPanelChanges"));
+                using (MainWindow window = OpenProject())
+                {
+                    iGRow row = DataRows(window)[0];
+                    Select(window, row);
+                    Assert.Equal(string.Empty, Status(window, "statusPanelChanges"));
 
-                var editor = Get<SingleWordTermMorphologyEditor>(window, "singleWordTermEditor");
-                Get<ComboBox>(editor, "cboMatching").SelectedIndex = 1;
+                    var editor = Get<SingleWordTermMorphologyEditor>(window, "singleWordTermEditor");
+                    Get<ComboBox>(editor, "cboMatching").SelectedIndex = 1;
 
-                Assert.Equal("*", row.Cells[0].Value);
-                Assert.Equal(FlatTbMatchingMode.Custom, Info(row).NewMatchingMode);
-                Assert.Equal(TermAppSuggestionSource.TermEditor, Info(row).NewTermSource);
-                Assert.Equal(Properties.Resources.MainWindow_Status_UnsavedChanges, Status(window, "statusPanelChanges"));
-                Assert.StartsWith("1 ", Status(window, "statusPanelChangedTermCount"));
-            }
+                    Assert.Equal("*", row.Cells[0].Value);
+                    Assert.Equal(FlatTbMatchingMode.Custom, Info(row).NewMatchingMode);
+                    Assert.Equal(TermAppSuggestionSource.TermEditor, Info(row).NewTermSource);
+                    Assert.Equal(Properties.Resources.MainWindow_Status_UnsavedChanges, Status(window, "statusPanelChanges"));
+                    Assert.StartsWith("1 ", Status(window, "statusPanelChangedTermCount"));
+                }
+            });
         }
 
         [Fact]
         public void ApplyPatternWithTheHunspellSourceUpdatesTheSelectedRows()
         {
-            using (MainWindow window = OpenProject())
+            UiThread.Invoke(() =>
             {
-                List<iGRow> rows = DataRows(window);
-                Select(window, rows[0], rows[1]);
-
-                Answering(form =>
+                using (MainWindow window = OpenProject())
                 {
-                    if (!(form is ApplyMorphologyPattern))
-                        return false;
-                    Get<RadioButton>(form, "optHunspell").Checked = true;
-                    Click(form, "btnContinue");
-                    return true;
-                }, () => Get<ToolStripButton>(window, "toolStripButtonApply").PerformClick());
+                    List<iGRow> rows = DataRows(window);
+                    Select(window, rows[0], rows[1]);
 
-                foreach (iGRow row in rows.Take(2))
-                {
-                    TermbaseManagerSuggestion hunspell = Info(row).GetSuggestion(TermAppSuggestionSource.Hunspell);
-                    Assert.Equal(hunspell.Pattern.Text, Info(row).NewTerm.Text);
-                    Assert.Equal(hunspell.Pattern.Text, row.Cells[2].Value);
-                    Assert.Equal(1, row.Cells[4].ImageIndex);
+                    Answering(form =>
+                    {
+                        if (!(form is ApplyMorphologyPattern))
+                            return false;
+                        Get<RadioButton>(form, "optHunspell").Checked = true;
+                        Click(form, "btnContinue");
+                        return true;
+                    }, () => Get<ToolStripButton>(window, "toolStripButtonApply").PerformClick());
+
+                    foreach (iGRow row in rows.Take(2))
+                    {
+                        TermbaseManagerSuggestion hunspell = Info(row).GetSuggestion(TermAppSuggestionSource.Hunspell);
+                        Assert.Equal(hunspell.Pattern.Text, Info(row).NewTerm.Text);
+                        Assert.Equal(hunspell.Pattern.Text, row.Cells[2].Value);
+                        Assert.Equal(1, row.Cells[4].ImageIndex);
+                    }
+                    Assert.Equal(TermAppSuggestionSource.None, Info(rows[2]).NewTermSource);
+                    Assert.StartsWith("2 ", Status(window, "statusPanelChangedTermCount"));
                 }
-                Assert.Equal(TermAppSuggestionSource.None, Info(rows[2]).NewTermSource);
-                Assert.StartsWith("2 ", Status(window, "statusPanelChangedTermCount"));
-            }
+            });
         }
 
         [Fact]
         public void UpdateTermbaseWritesTheFileAndSavesThePatterns()
         {
-            using (MainWindow window = OpenProject(applySuggestions: true))
+            UiThread.Invoke(() =>
             {
-                string pattern = Info(DataRows(window)[0]).NewTerm.Text;
-                Assert.Contains("|", pattern);
-
-                Answering(form =>
+                using (MainWindow window = OpenProject(applySuggestions: true))
                 {
-                    if (form is DoNotAskMeAgainMessageBox)
+                    string pattern = Info(DataRows(window)[0]).NewTerm.Text;
+                    Assert.Contains("|", pattern);
+
+                    Answering(form =>
                     {
-                        Click(form, "btnYes");
-                        return true;
-                    }
-                    return AnswerWith(form, DialogResult.Yes);
-                }, () =>
-                {
-                    Get<ToolStripButton>(window, "toolStripButtonUpdateTermbase").PerformClick();
-                    for (int i = 0; i < 500 && (Get<bool>(window, "_performingLongOperation") || _seenDialogs.Count < 3); i++)
+                        if (form is DoNotAskMeAgainMessageBox)
+                        {
+                            Click(form, "btnYes");
+                            return true;
+                        }
+                        return AnswerWith(form, DialogResult.Yes);
+                    }, () =>
                     {
-                        Application.DoEvents();
-                        Thread.Sleep(10);
+                        Get<ToolStripButton>(window, "toolStripButtonUpdateTermbase").PerformClick();
+                        for (int i = 0; i < 500 && (Get<bool>(window, "_performingLongOperation") || _seenDialogs.Count < 3); i++)
+                        {
+                            Application.DoEvents();
+                            Thread.Sleep(10);
+                        }
+                    });
+
+                    Assert.Contains(_seenDialogs, f => f is DoNotAskMeAgainMessageBox);
+                    Assert.Contains(pattern, File.ReadAllText(_csvPath));
+                    Assert.Equal(string.Empty, Status(window, "statusPanelChanges"));
+
+                    var saved = new SavedMorphologyPatterns { DatabasePath = Path.Combine(_dir, "savedpatterns.db") };
+                    using (var conn = saved.CreateDbConnection())
+                    {
+                        conn.Open();
+                        Assert.Equal(pattern, saved.FindBestMorphologyPattern(conn, "книга", "ru", false, TermAppCatTool.MemoQ).Pattern);
                     }
-                });
-
-                Assert.Contains(_seenDialogs, f => f is DoNotAskMeAgainMessageBox);
-                Assert.Contains(pattern, File.ReadAllText(_csvPath));
-                Assert.Equal(string.Empty, Status(window, "statusPanelChanges"));
-
-                var saved = new SavedMorphologyPatterns { DatabasePath = Path.Combine(_dir, "savedpatterns.db") };
-                using (var conn = saved.CreateDbConnection())
-                {
-                    conn.Open();
-                    Assert.Equal(pattern, saved.FindBestMorphologyPattern(conn, "книга", "ru", false, TermAppCatTool.MemoQ).Pattern);
                 }
-            }
+            });
         }
 
         [Fact]
         public void CloseWithUnsavedChangesAsksFirst()
         {
-            using (MainWindow window = OpenProject(applySuggestions: true))
+            UiThread.Invoke(() =>
             {
-                ToolStripMenuItem close = Get<ToolStripMenuItem>(window, "menuProjectClose");
+                using (MainWindow window = OpenProject(applySuggestions: true))
+                {
+                    ToolStripMenuItem close = Get<ToolStripMenuItem>(window, "menuProjectClose");
 
-                Answering(form => AnswerWith(form, DialogResult.No), () => close.PerformClick());
-                Assert.Single(_seenDialogs);
-                Assert.NotNull(Get<object>(window, "_termbaseManager"));
+                    Answering(form => AnswerWith(form, DialogResult.No), () => close.PerformClick());
+                    Assert.Single(_seenDialogs);
+                    Assert.NotNull(Get<object>(window, "_termbaseManager"));
 
-                Answering(form => AnswerWith(form, DialogResult.Yes), () => close.PerformClick());
-                Assert.Equal(2, _seenDialogs.Count);
-                Assert.Null(Get<object>(window, "_termbaseManager"));
-                Assert.Empty(Get<iGrid>(window, "ctlGrid").Rows);
-                Assert.False(Get<SplitContainer>(window, "pnlMainContainer").Visible);
-            }
+                    Answering(form => AnswerWith(form, DialogResult.Yes), () => close.PerformClick());
+                    Assert.Equal(2, _seenDialogs.Count);
+                    Assert.Null(Get<object>(window, "_termbaseManager"));
+                    Assert.Empty(Get<iGrid>(window, "ctlGrid").Rows);
+                    Assert.False(Get<SplitContainer>(window, "pnlMainContainer").Visible);
+                }
+            });
         }
 
         [Fact]
         public void ContextMenuSetsAMatchingMode()
         {
-            using (MainWindow window = OpenProject(applySuggestions: true))
+            UiThread.Invoke(() =>
             {
-                iGRow row = DataRows(window)[0];
-                Select(window, row);
-                Assert.Equal(FlatTbMatchingMode.Custom, Info(row).NewMatchingMode);
+                using (MainWindow window = OpenProject(applySuggestions: true))
+                {
+                    iGRow row = DataRows(window)[0];
+                    Select(window, row);
+                    Assert.Equal(FlatTbMatchingMode.Custom, Info(row).NewMatchingMode);
 
-                var menu = Get<ContextMenuStrip>(window, "gridContextMenu");
-                menu.Show(Get<iGrid>(window, "ctlGrid"), Point.Empty);
-                ToolStripMenuItem exact = menu.Items.OfType<ToolStripMenuItem>().Single(i => (i.Tag as string) == "exact");
-                Assert.True(exact.Visible);
-                exact.PerformClick();
-                menu.Close();
+                    var menu = Get<ContextMenuStrip>(window, "gridContextMenu");
+                    menu.Show(Get<iGrid>(window, "ctlGrid"), Point.Empty);
+                    ToolStripMenuItem exact = menu.Items.OfType<ToolStripMenuItem>().Single(i => (i.Tag as string) == "exact");
+                    Assert.True(exact.Visible);
+                    exact.PerformClick();
+                    menu.Close();
 
-                Assert.Equal(FlatTbMatchingMode.NoPrefix, Info(row).NewMatchingMode);
-                Assert.DoesNotContain("|", Info(row).NewTerm.Text);
-                Assert.Equal(Properties.Resources.PatternMatchingMode_Memoq_Exact, row.Cells[3].Value);
-            }
+                    Assert.Equal(FlatTbMatchingMode.NoPrefix, Info(row).NewMatchingMode);
+                    Assert.DoesNotContain("|", Info(row).NewTerm.Text);
+                    Assert.Equal(Properties.Resources.PatternMatchingMode_Memoq_Exact, row.Cells[3].Value);
+                }
+            });
         }
         [Fact]
         public void ChangeUpdateSettingKeepsTheSelectedTermsOutOfTheUpdate()
         {
-            using (MainWindow window = OpenProject(applySuggestions: true))
+            UiThread.Invoke(() =>
             {
-                List<iGRow> rows = DataRows(window);
-                Assert.StartsWith("4 ", Status(window, "statusPanelChangedTermCount"));
-                Select(window, rows[0], rows[1]);
-
-                Answering(form =>
+                using (MainWindow window = OpenProject(applySuggestions: true))
                 {
-                    if (!(form is ChangeUpdateSetting))
-                        return false;
-                    Get<RadioButton>(form, "optNoUpdate").Checked = true;
-                    Click(form, "btnContinue");
-                    return true;
-                }, () => Get<ToolStripMenuItem>(window, "menuEditDoNotUpdate").PerformClick());
+                    List<iGRow> rows = DataRows(window);
+                    Assert.StartsWith("4 ", Status(window, "statusPanelChangedTermCount"));
+                    Select(window, rows[0], rows[1]);
 
-                Assert.Equal(false, rows[0].Cells[1].Value);
-                Assert.Equal(true, rows[2].Cells[1].Value);
-                Assert.StartsWith("2 ", Status(window, "statusPanelChangedTermCount"));
-                var updateSettings = (Dictionary<int, bool>)Call(window, "GetUpdateSettings");
-                Assert.False(updateSettings[Info(rows[0]).Id]);
-                Assert.True(updateSettings[Info(rows[2]).Id]);
-            }
+                    Answering(form =>
+                    {
+                        if (!(form is ChangeUpdateSetting))
+                            return false;
+                        Get<RadioButton>(form, "optNoUpdate").Checked = true;
+                        Click(form, "btnContinue");
+                        return true;
+                    }, () => Get<ToolStripMenuItem>(window, "menuEditDoNotUpdate").PerformClick());
+
+                    Assert.Equal(false, rows[0].Cells[1].Value);
+                    Assert.Equal(true, rows[2].Cells[1].Value);
+                    Assert.StartsWith("2 ", Status(window, "statusPanelChangedTermCount"));
+                    var updateSettings = (Dictionary<int, bool>)Call(window, "GetUpdateSettings");
+                    Assert.False(updateSettings[Info(rows[0]).Id]);
+                    Assert.True(updateSettings[Info(rows[2]).Id]);
+                }
+            });
         }
 
         [Fact]
         public void LicenceRefusedAtStartClosesTheWindowWithoutAskingAboutChanges()
         {
-            MainWindow window = OpenProject(applySuggestions: true);
-            try
+            UiThread.Invoke(() =>
             {
-                Assert.True(DataRows(window).Any(r => Info(r).IsUpdated));
-
-                // The licence stand-in refuses; the user leaves through Exit.
-                Answering(form => AnswerWith(form, DialogResult.Cancel), () =>
+                MainWindow window = OpenProject(applySuggestions: true);
+                try
                 {
-                    Get<System.Windows.Forms.Timer>(window, "timer1").Start();
-                    for (int i = 0; i < 300 && !window.IsDisposed && window.Visible; i++)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(10);
-                    }
-                });
+                    Assert.Contains(DataRows(window), r => Info(r).IsUpdated);
 
-                Assert.True(window.IsDisposed || !window.Visible);
-                Assert.DoesNotContain(_seenDialogs, f => f.GetType().Name == "MessageBoxForm");
-                Assert.Contains(_seenDialogs, f => f is RegistrationDialog || f is TrialDialog);
-            }
-            finally
-            {
-                window.Dispose();
-            }
+                    // The licence stand-in refuses; the user leaves through Exit.
+                    Answering(form => AnswerWith(form, DialogResult.Cancel), () =>
+                    {
+                        Get<System.Windows.Forms.Timer>(window, "timer1").Start();
+                        for (int i = 0; i < 300 && !window.IsDisposed && window.Visible; i++)
+                        {
+                            Application.DoEvents();
+                            Thread.Sleep(10);
+                        }
+                    });
+
+                    Assert.True(window.IsDisposed || !window.Visible);
+                    Assert.DoesNotContain(_seenDialogs, f => f.GetType().Name == "MessageBoxForm");
+                    Assert.Contains(_seenDialogs, f => f is RegistrationDialog || f is TrialDialog);
+                }
+                finally
+                {
+                    window.Dispose();
+                }
+            });
         }
     }
 }
