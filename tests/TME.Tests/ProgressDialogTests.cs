@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using JaldeNia.Morphology;
 using JaldeNia.Morphology.Morpher;
@@ -76,13 +77,18 @@ namespace TME.Tests
         {
             return UiThread.Invoke(() =>
             {
+                // Mono's modal loop installs its own synchronization context, which posts to the
+                // thread that first made a control (maybe another test's); each tick puts back the
+                // UI thread's, which the dialogue's tasks and progress reports then capture.
+                SynchronizationContext context = SynchronizationContext.Current;
                 using (var dlg = new FormProgressDialog { TermbaseProcessor = manager })
                 {
-                    var timer = new Timer { Interval = 100 };
+                    var timer = new System.Windows.Forms.Timer { Interval = 100 };
                     DateTime started = DateTime.Now;
                     bool closing = false;
                     timer.Tick += (s, e) =>
                     {
+                        SynchronizationContext.SetSynchronizationContext(context);
                         Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == Properties.Resources.ProgressDialogue_Prompt_CancelOperation_Title);
                         if (box != null)
                         {
