@@ -58,6 +58,8 @@ namespace TME
     {
       if ((this._inProgress) && (this._cancellationTokenSource != null))
       {
+        // The button's DialogResult would otherwise close the dialog while the run goes on.
+        this.DialogResult = DialogResult.None;
         if (this.CanCancelProcessing()) {
           this.HandleCancel();
           this._cancellationTokenSource.Cancel();
