@@ -68,10 +68,14 @@ namespace TME.Tests
         private void Answering(Func<Form, bool> answer, Action action)
         {
             var answered = new HashSet<Form>();
+            // Mono's modal loop installs its own synchronization context; each tick puts back the
+            // UI thread's, which the progress dialogue's tasks then capture (as in ProgressDialogTests).
+            SynchronizationContext context = SynchronizationContext.Current;
             using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
             {
                 timer.Tick += (s, e) =>
                 {
+                    SynchronizationContext.SetSynchronizationContext(context);
                     foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     {
                         if (!(form is MainWindow) && form.Visible && !answered.Contains(form) && answer(form))

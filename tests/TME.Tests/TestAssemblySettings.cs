@@ -1,4 +1,31 @@
+using System;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 // Mono's WinForms is not safe to drive from several test threads at once.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TME.Tests
+{
+    internal static class TestAssemblyInitializer
+    {
+        /// <summary>
+        /// Mono's WinForms posts its synchronization-context work to the thread that made the first
+        /// control, so the shared UI thread is started before any test makes one.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void StartUiThread()
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(LicensingTests.UiThread).TypeHandle);
+        }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>The compiler's module-initializer marker, which net48 does not define.</summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
+}
