@@ -16,9 +16,10 @@ namespace TME.Tests
 {
     public class TermbaseManagerTests
     {
-        // AppHelpers.GetHunspellPath looks for Dictionaries beside the entry assembly, which a
-        // test domain does not have. The Hunspell runs therefore go through a domain whose entry
-        // assembly is a small host program in a folder of its own, holding the test dictionary.
+        // AppHelpers.GetHunspellPath looks for Dictionaries beside the entry assembly (else beside
+        // the program, where the build copies the installed dictionaries). The Hunspell runs go
+        // through a domain whose entry assembly is a small host program in a folder of its own,
+        // so that they use the small test dictionary written there.
         private static readonly Lazy<AppDomain> HostDomain = new Lazy<AppDomain>(CreateHostDomain);
 
         private static AppDomain CreateHostDomain()
