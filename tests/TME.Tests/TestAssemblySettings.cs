@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using System.Text;
 using Xunit;
 
 // Mono's WinForms is not safe to drive from several test threads at once.
@@ -11,11 +12,14 @@ namespace TME.Tests
     {
         /// <summary>
         /// Mono's WinForms posts its synchronization-context work to the thread that made the first
-        /// control, so the shared UI thread is started before any test makes one.
+        /// control, so the shared UI thread is started before any test makes one. The code-page
+        /// provider is registered first.
         /// </summary>
         [ModuleInitializer]
         internal static void StartUiThread()
         {
+            // As Program.RunApp does, so the tests run under the program's encodings.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             RuntimeHelpers.RunClassConstructor(typeof(LicensingTests.UiThread).TypeHandle);
         }
     }
