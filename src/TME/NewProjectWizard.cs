@@ -1738,7 +1738,9 @@ namespace TME {
                         _langOptions[langInfo.Code + LangSetting_NoApplySuggestions] = x.NoApplySuggestions;
                         _langOptions[langInfo.Code + LangSetting_NoExactHunspell] = x.NoExactHunspell;
 
-                        x.Dock = DockStyle.Fill;
+                        // The stack panel places it; Mono's auto-scroll leaves fill-docked
+                        // children out of the scrollable height, top-docked ones not.
+                        x.Dock = DockStyle.Top;
 
                         pnlLangOptionsContainer.Controls.Add(x);
                     }

@@ -52,7 +52,7 @@ namespace TME.Tests
 
         #region Helpers
 
-        private static T Get<T>(object target, string field)
+        internal static T Get<T>(object target, string field)
         {
             return (T)target.GetType().GetField(field, Private).GetValue(target);
         }
@@ -103,7 +103,7 @@ namespace TME.Tests
         }
 
         /// <summary>Closes the progress dialog once it has finished loading the project.</summary>
-        private static bool CloseWhenLoaded(Form form)
+        internal static bool CloseWhenLoaded(Form form)
         {
             if (form is FormProgressDialog && Get<Button>(form, "btnCancel").Text == Properties.Resources.Button_Close)
             {
@@ -113,11 +113,11 @@ namespace TME.Tests
             return false;
         }
 
-        private MainWindow OpenProject(bool applySuggestions = false)
+        /// <summary>Shows the main window, whose licence check on the timer is not part of these jobs.</summary>
+        internal static MainWindow ShowBehindTheLicenceCheck()
         {
             var window = new MainWindow();
             window.Show();
-            // The licence check on the timer is not part of these jobs.
             var timer = Get<System.Windows.Forms.Timer>(window, "timer1");
             for (int i = 0; i < 100 && !timer.Enabled; i++)
             {
@@ -125,6 +125,12 @@ namespace TME.Tests
                 Thread.Sleep(10);
             }
             timer.Stop();
+            return window;
+        }
+
+        private MainWindow OpenProject(bool applySuggestions = false)
+        {
+            MainWindow window = ShowBehindTheLicenceCheck();
 
             var manager = new MemoqCsvTermbaseManager { ProcessCustom = true, ProcessExact = true, ProcessFuzzy = true };
             manager.SelectedLanguages = new List<string> { "rus", "ukr" };

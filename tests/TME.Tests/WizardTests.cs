@@ -62,6 +62,63 @@ namespace TME.Tests
         }
 
         [Fact]
+        public void NewProjectFromTheMainWindowReachesEveryLanguagesOptionsAndTheGrid()
+        {
+            string path = TempPath(".csv");
+            File.WriteAllLines(path, new[]
+            {
+                "Entry_ID;English_United_States;Term_Info;Russian;Term_Info;Ukrainian;Term_Info",
+                "1;book;;книга;;книга;",
+                "2;lamp;;лампа;;лампа;",
+            }, Encoding.UTF8);
+            MainWindow window = null;
+            NewProjectWizard w = null;
+            bool scrollBar = false, lastInView = false;
+
+            // The wizard is opened by the main window's command, at the size the window gives it.
+            FormDriver.Run(() => window = MainWindowTests.ShowBehindTheLicenceCheck(),
+                () => MainWindowTests.Get<ToolStripMenuItem>(window, "menuProjectNew").PerformClick(), () => new List<Func<bool>>
+            {
+                () => (w = Application.OpenForms.OfType<NewProjectWizard>().SingleOrDefault()) != null && FormDriver.Click(w, "btnNext"),
+                () => w.PageIndex == 1 && FormDriver.Click(w, "btnFileLocation"),
+                () => FormDriver.ChooseFile(path),
+                () => Find<Button>(w, "btnNext").Enabled && FormDriver.Click(w, "btnNext"),
+                () => w.PageIndex == 2 && FormDriver.Click(w, "btnNext"),
+                () =>
+                {
+                    if (w.PageIndex != 3)
+                        return false;
+                    var panel = Find<JaldeNia.UI.VerticalStackPanel>(w, "pnlLangOptionsContainer");
+                    LanguageOptionsSelector last = panel.Controls.OfType<LanguageOptionsSelector>().Last();
+                    scrollBar = panel.VerticalScroll.Visible;
+                    panel.ScrollControlIntoView(last);
+                    lastInView = last.Top >= 0 && last.Bottom <= panel.ClientSize.Height;
+                    // Hunspell, or None for a language without it: the last engine offered.
+                    foreach (LanguageOptionsSelector selector in panel.Controls.OfType<LanguageOptionsSelector>())
+                    {
+                        var engines = Find<ComboBox>(selector, "cboEngine");
+                        engines.SelectedIndex = engines.Items.Count - 1;
+                    }
+                    return FormDriver.Click(w, "btnNext");
+                },
+                () => w.PageIndex > 3 && FormDriver.Click(w, "btnNext"),
+                () => Application.OpenForms.OfType<FormProgressDialog>().Any(MainWindowTests.CloseWhenLoaded),
+            });
+
+            using (window)
+            {
+                Assert.True(scrollBar);
+                Assert.True(lastInView);
+                var manager = MainWindowTests.Get<TermbaseManagerBase>(window, "_termbaseManager");
+                Assert.Equal(JaldeNia.Morphology.MorphologyEngine.Hunspell, manager.SelectedLanguageOptions["uk"].MorphologyEngines);
+                List<TermbaseManagerTermInfo> terms = MainWindowTests.Get<iGrid>(window, "ctlGrid").Rows
+                    .Where(r => r.Type == iGRowType.Data).Select(r => (TermbaseManagerTermInfo)r.Cells[0].AuxValue).ToList();
+                Assert.Equal(6, terms.Count);
+                Assert.Equal(2, terms.Count(t => t.Language == "ukr" && t.GetSuggestion(TermAppSuggestionSource.Hunspell) != null));
+            }
+        }
+
+        [Fact]
         public void MemoqExcelWizardRefusesNextUntilAColumnHasALanguageAndGivesTheMapping()
         {
             string path = TempPath(".xlsx");

@@ -173,7 +173,8 @@ namespace JaldeNia.UI
 
 		/// <summary>
 		/// Returns the control whose bottom edge is lowest, or null for an empty list. With
-		/// visibleOnly, hidden controls are skipped.
+		/// visibleOnly, hidden controls are skipped; a control that is hidden only because its
+		/// parent is (a page not yet shown) still counts.
 		/// </summary>
 		public static Control GetBottomMostControl(IEnumerable<Control> controls, bool visibleOnly = false)
 		{
@@ -183,7 +184,7 @@ namespace JaldeNia.UI
 			Control bottomMost = null;
 			foreach (Control ctl in controls)
 			{
-				if (ctl == null || (visibleOnly && !ctl.Visible))
+				if (ctl == null || (visibleOnly && !ctl.Visible && (ctl.Parent == null || ctl.Parent.Visible)))
 					continue;
 				if (bottomMost == null || ctl.Bottom > bottomMost.Bottom)
 					bottomMost = ctl;
