@@ -368,7 +368,7 @@ namespace TME
             int top = Margin + this.pnlEditors.AutoScrollPosition.Y;
             int width = System.Math.Max(this.pnlEditors.ClientSize.Width - 2 * Margin, this.multiWordTermEditor.MinimumSize.Width);
 
-            this.lblEditorTitle.SetBounds(left, top, width, this.lblEditorTitle.Height);
+            this.lblEditorTitle.SetBounds(left, top, width, this.lblEditorTitle.PreferredHeight);
             top = this.lblEditorTitle.Bottom + Gap;
 
             this.lblEditorTitlePattern.Location = new Point(left, top);
@@ -401,7 +401,7 @@ namespace TME
                     continue;
                 }
 
-                pairs[i].Title.SetBounds(left, top, width, pairs[i].Title.Height);
+                pairs[i].Title.SetBounds(left, top, width, pairs[i].Title.PreferredHeight);
                 top = pairs[i].Title.Bottom + 2;
                 pairs[i].Viewer.SetBounds(left, top, width, pairs[i].Viewer.Height);
                 top = pairs[i].Viewer.Bottom + Gap;

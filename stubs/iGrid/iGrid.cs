@@ -27,7 +27,6 @@ namespace TenTec.Windows.iGridLib
 		private Color _selCellsForeColor = Color.Empty;
 		private iGRowResizeMode _rowResizeMode = iGRowResizeMode.None;
 		private readonly HashSet<iGDropDownList> _watchedLists = new HashSet<iGDropDownList>();
-		private int _lastCurRowIndex = -1;
 		private readonly ToolTip _toolTip = new ToolTip();
 
 		/// <summary>Creates an empty grid.</summary>
@@ -64,10 +63,6 @@ namespace TenTec.Windows.iGridLib
 		public event iGAfterCommitEditEventHandler AfterCommitEdit;
 		/// <summary>Raised when the selected rows or cells change.</summary>
 		public event EventHandler SelectionChanged;
-		/// <summary>Raised when the current cell changes.</summary>
-		public event EventHandler CurCellChanged;
-		/// <summary>Raised when the current row changes.</summary>
-		public event EventHandler CurRowChanged;
 
 		#endregion
 
@@ -681,11 +676,14 @@ namespace TenTec.Windows.iGridLib
 				text = args.Text ?? string.Empty;
 			}
 			_toolTip.SetToolTip(_view, text);
+			if (text.Length > 0)
+				_toolTip.Show(text, _view);
 		}
 
 		private void OnViewCellMouseLeave(object sender, DataGridViewCellEventArgs e)
 		{
 			_toolTip.SetToolTip(_view, string.Empty);
+			_toolTip.Hide(_view);
 		}
 
 		private void OnViewCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
@@ -705,17 +703,6 @@ namespace TenTec.Windows.iGridLib
 				_view.CommitEdit(DataGridViewDataErrorContexts.Commit);
 		}
 
-		private void OnViewCurrentCellChanged(object sender, EventArgs e)
-		{
-			CurCellChanged?.Invoke(this, EventArgs.Empty);
-			int rowIndex = _view.CurrentCell == null ? -1 : _view.CurrentCell.RowIndex;
-			if (rowIndex != _lastCurRowIndex)
-			{
-				_lastCurRowIndex = rowIndex;
-				CurRowChanged?.Invoke(this, EventArgs.Empty);
-			}
-		}
-
 		private void OnViewRowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e)
 		{
 			if (e.RowIndex < 0 || e.RowIndex >= Rows.Count || Cols.Count == 0)
@@ -733,7 +720,7 @@ namespace TenTec.Windows.iGridLib
 				: Resolve(cell, 0, s => s.ForeColor, c => !c.IsEmpty, this.ForeColor);
 
 			var bounds = new Rectangle(e.RowBounds.Left + (_view.RowHeadersVisible ? _view.RowHeadersWidth : 0), e.RowBounds.Top,
-				_view.Columns.GetColumnsWidth(DataGridViewElementStates.Visible) - _view.HorizontalScrollingOffset, e.RowBounds.Height);
+				_view.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Sum(c => c.Width) - _view.HorizontalScrollingOffset, e.RowBounds.Height);
 			using (var brush = new SolidBrush(back))
 				e.Graphics.FillRectangle(brush, bounds);
 			int x = bounds.Left + 4;
@@ -802,7 +789,6 @@ namespace TenTec.Windows.iGridLib
 				this.CellMouseLeave += owner.OnViewCellMouseLeave;
 				this.CellBeginEdit += owner.OnViewCellBeginEdit;
 				this.CurrentCellDirtyStateChanged += owner.OnViewCurrentCellDirtyStateChanged;
-				this.CurrentCellChanged += owner.OnViewCurrentCellChanged;
 				this.RowPrePaint += owner.OnViewRowPrePaint;
 				this.CellPainting += owner.OnViewCellPainting;
 				this.SelectionChanged += (s, e) => owner.SelectionChanged?.Invoke(owner, EventArgs.Empty);

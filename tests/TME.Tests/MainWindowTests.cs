@@ -204,6 +204,9 @@ namespace TME.Tests
                     Assert.Equal(Info(row).NewTerm.Text, editor.GetTerm().Text);
                     Assert.Contains("|", editor.GetTerm().Text);
                     Assert.Equal(Properties.Resources.PatternSource_Hunspell, Get<Label>(window, "lblEditorTitlePatternSource").Text);
+                    // Mono draws no text in a label lower than its preferred height.
+                    foreach (Label title in new[] { Get<Label>(window, "lblEditorTitle"), Get<Label>(window, "lblTermbasePatternTitle") })
+                        Assert.True(title.Height >= title.PreferredHeight, title.Name);
                 }
             });
         }
