@@ -9,6 +9,7 @@ using JaldeNia.CAT.FlatTermbases;
 using JaldeNia.Globalization.WordBreaker;
 using JaldeNia.Languages;
 using JaldeNia.Morphology;
+using JaldeNia.Morphology.Morpher;
 using JaldeNia.Office.Excel;
 using Xunit;
 
@@ -229,6 +230,57 @@ namespace TME.Tests
         public void MemsourceExcelProjectReadsSuggestsUpdatesAndWritesWithPatternsSaved()
         {
             RunInHostDomain(nameof(MemsourceExcelProject));
+        }
+
+        [Fact]
+        public void SplitMemoqExcelPieceAfterTheDelimiterGetsOpenAiAndMorpherPatternsAndIsWrittenBackAsRead()
+        {
+            string key = AppProperties.Instance.OpenAiApiKey;
+            AppProperties.Instance.OpenAiApiKey = OpenAiStandIn.AcceptedKey;
+            AppProperties.Instance.OpenAiServiceAddress = OpenAiStandIn.Address;
+            AppProperties.Instance.MorpherServiceAddress = OpenAiStandIn.Address.Replace("openai/v1/", "morpher/");
+            try
+            {
+                string path = TempPath(".xlsx");
+                SaveSheet(path, "Terms", new object[] { "English", "Russian" }, new object[] { "house; building", "дом; здание" });
+                var manager = new MemoqExcelTermbaseManager
+                {
+                    FirstRowHasColumnNames = true,
+                    TermSeparator = ";",
+                    ColumnLanguageMappings = new List<ColumnLanguageMapping>
+                    {
+                        new ColumnLanguageMapping { ColumnIndex = 1, LanguageCode = "en" },
+                        new ColumnLanguageMapping { ColumnIndex = 2, LanguageCode = "ru" },
+                    },
+                    SelectedLanguages = new List<string> { "ru" },
+                    SelectedLanguageOptions = new Dictionary<string, LanguageOptions>(StringComparer.OrdinalIgnoreCase)
+                    {
+                        { "ru", new LanguageOptions { LanguageCode = "ru", MorphologyEngines = MorphologyEngine.OpenAI | MorphologyEngine.Morpher } },
+                    },
+                    FilePath = path,
+                    UseMorpher = true,
+                    MorpherUser = MorpherUser.GetAnonymousUser(),
+                };
+                manager.SetMorpherOptions(TempPath(".db"), false, false);
+                Assert.True(manager.ReadTb(CancellationToken.None, null));
+                Assert.True(manager.ParseTerms(CancellationToken.None, null));
+                Assert.Equal(LoadMorphologySuggestionsResult.Success, manager.LoadSuggestions(CancellationToken.None, null));
+
+                TermbaseManagerTermInfo building = manager.GetTerms(null).Last();
+                Assert.Equal(" здани|е", building.GetSuggestion(TermAppSuggestionSource.OpenAI).Pattern.Text);
+                TermbaseManagerSuggestion morpher = building.GetSuggestion(TermAppSuggestionSource.Morpher);
+                Assert.Equal(" здани|е", morpher.Pattern.Text);
+
+                manager.UpdateTerm(building.Id, morpher.Pattern, morpher.MatchingMode);
+                Assert.True(manager.Write(path, new Dictionary<int, bool> { { building.Id, true } }));
+                var written = new ExcelData();
+                Assert.True(written.CreateFromFile(path, "Terms", -1));
+                Assert.Equal("дом*; здани|е", written.Rows[1].CellValues[1]);
+            }
+            finally
+            {
+                AppProperties.Instance.OpenAiApiKey = key;
+            }
         }
 
         private static MemoqCsvTermbaseManager CsvManager(params string[] entries)

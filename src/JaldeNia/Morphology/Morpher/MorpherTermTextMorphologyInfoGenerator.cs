@@ -72,9 +72,11 @@ namespace JaldeNia.Morphology.Morpher
                     info.WordComponentForms[i][j] = new List<string>();
             }
 
+            // A piece after a delimiter keeps its leading space; the forms get it too, so that their words line up.
+            string leadingSpace = termText.Text.Substring(0, termText.Text.Length - termText.Text.TrimStart().Length);
             foreach (string form in forms)
             {
-                List<TermText> read = _reader.Read(form);
+                List<TermText> read = _reader.Read(leadingSpace + form);
                 TermTextPart[] formWords = read.Count > 0 ? read[0].Words : null;
 
                 for (int i = 0; i < words.Length; i++)

@@ -73,9 +73,11 @@ namespace JaldeNia.Morphology.OpenAi
 					info.WordComponentForms[i][j] = new List<string>();
 			}
 
+			// A piece after a delimiter keeps its leading space; the forms get it too, so that their words line up.
+			string leadingSpace = term.Text.Substring(0, term.Text.Length - term.Text.TrimStart().Length);
 			foreach (string termForm in termForms)
 			{
-				List<TermText> read = _reader.Read(termForm.Trim());
+				List<TermText> read = _reader.Read(leadingSpace + termForm.Trim());
 				if (read.Count == 0 || !HaveSameWords(term, read[0]))
 					continue;
 
