@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -31,7 +33,34 @@ internal static class Program
     [STAThread]
     private static void Main()
     {
+        // One copy runs at a time: it holds a lock on a file in the temporary folder. A second start
+        // restores the running copy's window, brings it to the front and ends (under Mono the
+        // window of another process is not known, so it just ends).
+        var instanceLock = new FileStream(Path.Combine(Path.GetTempPath(), "Term Morphology Editor.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+        try
+        {
+            instanceLock.Lock(0, 1);
+        }
+        catch (IOException)
+        {
+            Process current = Process.GetCurrentProcess();
+            foreach (Process process in Process.GetProcessesByName(current.ProcessName))
+            {
+                IntPtr hWnd = process.Id == current.Id ? IntPtr.Zero : process.MainWindowHandle;
+                if (hWnd != IntPtr.Zero)
+                {
+                    if (IsIconic(hWnd) != 0)
+                    {
+                        ShowWindow(hWnd, SW_RESTORE);
+                    }
+                    SetForegroundWindow(hWnd);
+                }
+            }
+            return;
+        }
+
         RunApp();
+        GC.KeepAlive(instanceLock);
     }
 
     private static void RunApp()
