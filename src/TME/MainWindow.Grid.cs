@@ -122,7 +122,8 @@ namespace TME
                     iGRow langRow = this.ctlGrid.Rows.Add();
                     langRow.Type = iGRowType.AutoGroupRow;
                     langRow.Cells[0].Style = _langGroupingRowCellStyle;
-                    langRow.Cells[0].Value = TermAppResourceHelpers.GetLocalizedLanguageName(langCode, false, catTool, langCode);
+                    // A memoQ Excel termbase gives the program's own language codes, the others their tool's.
+                    langRow.Cells[0].Value = TermAppResourceHelpers.GetLocalizedLanguageName(langCode, _termbaseManager is MemoqExcelTermbaseManager, catTool, langCode);
                     langRow.Cells[0].ImageIndex = GetLanguageFlagIndex(langCode, catTool);
 
                     foreach (FlatTbMatchingMode mode in langTerms.Select(t => t.OldMatchingMode).Distinct().OrderBy(m => m))

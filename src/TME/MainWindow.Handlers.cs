@@ -130,7 +130,7 @@ namespace TME
                 catTool == TermAppCatTool.MemoQ ? AppHelpers.MemoqTitle : AppHelpers.MemsourceTitle));
             details.AppendLine(string.Format(Properties.Resources.MainWindow_Details_Languages,
                 string.Join(", ", _termbaseManager.GetTermLanguages()
-                    .Select(code => TermAppResourceHelpers.GetLocalizedLanguageName(code, false, catTool, code)))));
+                    .Select(code => TermAppResourceHelpers.GetLocalizedLanguageName(code, _termbaseManager is MemoqExcelTermbaseManager, catTool, code)))));
             details.AppendLine(string.Format(Properties.Resources.MainWindow_Details_MatchingTypes,
                 string.Join(", ", _termbaseManager.GetTermInitialMatchingModes()
                     .Select(mode => GetMatchingModeGridLabel(mode, catTool)))));

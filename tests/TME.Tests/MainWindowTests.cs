@@ -8,6 +8,8 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using JaldeNia.CAT.FlatTermbases;
+using JaldeNia.Languages;
+using JaldeNia.Office.Excel;
 using JaldeNia.Morphology;
 using Microsoft.Win32;
 using TenTec.Windows.iGridLib;
@@ -130,8 +132,6 @@ namespace TME.Tests
 
         private MainWindow OpenProject(bool applySuggestions = false)
         {
-            MainWindow window = ShowBehindTheLicenceCheck();
-
             var manager = new MemoqCsvTermbaseManager { ProcessCustom = true, ProcessExact = true, ProcessFuzzy = true };
             manager.SelectedLanguages = new List<string> { "rus", "ukr" };
             manager.SelectedLanguageOptions = new Dictionary<string, LanguageOptions>
@@ -141,11 +141,39 @@ namespace TME.Tests
             };
             manager.FilePath = _csvPath;
             manager.UseMorpher = true;
+            return OpenProject(manager);
+        }
+
+        private MainWindow OpenProject(TermbaseManagerBase manager)
+        {
+            MainWindow window = ShowBehindTheLicenceCheck();
             manager.SetMorphologyPatternDatabaseOptions(Path.Combine(_dir, "savedpatterns.db"));
 
             Answering(CloseWhenLoaded, () => Call(window, "OpenProject", manager));
             _seenDialogs.Clear();
             return window;
+        }
+
+        /// <summary>Update termbase, answering Yes to the confirmation, the save-patterns question and the report.</summary>
+        private void UpdateTermbase(MainWindow window)
+        {
+            Answering(form =>
+            {
+                if (form is DoNotAskMeAgainMessageBox)
+                {
+                    Click(form, "btnYes");
+                    return true;
+                }
+                return AnswerWith(form, DialogResult.Yes);
+            }, () =>
+            {
+                Get<ToolStripButton>(window, "toolStripButtonUpdateTermbase").PerformClick();
+                for (int i = 0; i < 500 && (Get<bool>(window, "_performingLongOperation") || _seenDialogs.Count < 3); i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+            });
         }
 
         private static List<iGRow> DataRows(MainWindow window)
@@ -282,23 +310,7 @@ namespace TME.Tests
                     string pattern = Info(DataRows(window)[0]).NewTerm.Text;
                     Assert.Contains("|", pattern);
 
-                    Answering(form =>
-                    {
-                        if (form is DoNotAskMeAgainMessageBox)
-                        {
-                            Click(form, "btnYes");
-                            return true;
-                        }
-                        return AnswerWith(form, DialogResult.Yes);
-                    }, () =>
-                    {
-                        Get<ToolStripButton>(window, "toolStripButtonUpdateTermbase").PerformClick();
-                        for (int i = 0; i < 500 && (Get<bool>(window, "_performingLongOperation") || _seenDialogs.Count < 3); i++)
-                        {
-                            Application.DoEvents();
-                            Thread.Sleep(10);
-                        }
-                    });
+                    UpdateTermbase(window);
 
                     Assert.Contains(_seenDialogs, f => f is DoNotAskMeAgainMessageBox);
                     Assert.Contains(pattern, File.ReadAllText(_csvPath));
@@ -310,6 +322,50 @@ namespace TME.Tests
                         conn.Open();
                         Assert.Equal(pattern, saved.FindBestMorphologyPattern(conn, "книга", "ru", false, TermAppCatTool.MemoQ).Pattern);
                     }
+                }
+            });
+        }
+
+        [Fact]
+        public void MemoqExcelProjectShowsItsLanguageNamesAndUpdatesTheWorkbook()
+        {
+            UiThread.Invoke(() =>
+            {
+                string path = Path.Combine(_dir, "termbase.xlsx");
+                var data = new ExcelData();
+                data.AddColumn(1, 0);
+                data.AddColumn(2, 1);
+                data.AddRow(1, new object[] { "English", "Russian" });
+                data.AddRow(2, new object[] { "book", "книга" });
+                Assert.True(data.SaveToFile(path, "Terms", false));
+                var manager = new MemoqExcelTermbaseManager
+                {
+                    FirstRowHasColumnNames = true,
+                    ColumnLanguageMappings = new List<ColumnLanguageMapping>
+                    {
+                        new ColumnLanguageMapping { ColumnIndex = 1, LanguageCode = "en" },
+                        new ColumnLanguageMapping { ColumnIndex = 2, LanguageCode = "ru" },
+                    },
+                    SelectedLanguages = new List<string> { "ru" },
+                    SelectedLanguageOptions = new Dictionary<string, LanguageOptions>
+                    {
+                        ["ru"] = new LanguageOptions { LanguageCode = "ru", MorphologyEngines = MorphologyEngine.Hunspell },
+                    },
+                    FilePath = path,
+                };
+
+                using (MainWindow window = OpenProject(manager))
+                {
+                    var langStyle = Get<iGCellStyle>(window, "_langGroupingRowCellStyle");
+                    Assert.Equal(new object[] { Properties.Resources.Language_Russian_Generic },
+                        Get<iGrid>(window, "ctlGrid").Rows.Where(r => r.Cells[0].Style == langStyle).Select(r => r.Cells[0].Value));
+                    string pattern = Info(DataRows(window)[0]).NewTerm.Text;
+                    Assert.Contains("|", pattern);
+
+                    UpdateTermbase(window);
+
+                    Assert.True(data.CreateFromFile(path, "Terms", -1));
+                    Assert.Equal(pattern, data.Rows[1].CellValues[1]);
                 }
             });
         }
