@@ -61,6 +61,42 @@ namespace TME.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Deactivate....
+        /// </summary>
+        internal static string AboutDialog_Button_Deactivate {
+            get {
+                return ResourceManager.GetString("AboutDialog_Button_Deactivate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Register....
+        /// </summary>
+        internal static string AboutDialog_Button_Register {
+            get {
+                return ResourceManager.GetString("AboutDialog_Button_Register", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Licensed to: {0}.
+        /// </summary>
+        internal static string AboutDialog_LicensedTo_Tpl {
+            get {
+                return ResourceManager.GetString("AboutDialog_LicensedTo_Tpl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not registered.
+        /// </summary>
+        internal static string AboutDialog_NotRegistered {
+            get {
+                return ResourceManager.GetString("AboutDialog_NotRegistered", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The prompt text is empty. Enter the prompt that is sent to the OpenAI service..
         /// </summary>
         internal static string AiPrompt_Message_TextEmpty {
@@ -3884,6 +3920,42 @@ namespace TME.Properties {
             get {
                 object obj = ResourceManager.GetObject("toolbar_project_save", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to If the licence cannot be activated here, contact support with your licence code and the computer ID below; support will activate it for you..
+        /// </summary>
+        internal static string TroubleshooterDialog_Activation_Message {
+            get {
+                return ResourceManager.GetString("TroubleshooterDialog_Activation_Message", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Trouble Activating the Licence.
+        /// </summary>
+        internal static string TroubleshooterDialog_Activation_Title {
+            get {
+                return ResourceManager.GetString("TroubleshooterDialog_Activation_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to If the licence cannot be deactivated here, contact support with your licence code and the computer ID below; support will deactivate it for you..
+        /// </summary>
+        internal static string TroubleshooterDialog_Deactivation_Message {
+            get {
+                return ResourceManager.GetString("TroubleshooterDialog_Deactivation_Message", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Trouble Deactivating the Licence.
+        /// </summary>
+        internal static string TroubleshooterDialog_Deactivation_Title {
+            get {
+                return ResourceManager.GetString("TroubleshooterDialog_Deactivation_Title", resourceCulture);
             }
         }
         

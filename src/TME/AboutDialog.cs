@@ -25,13 +25,13 @@ namespace TME
         {
             if (LicenseValidator.Instance.IsLicenseActivated)
             {
-                lblLicense.Text = "Licensed to: " + LicenseValidator.Instance.LoadLicenseInfo().LicenseName;
-                btnLicense.Text = "Deactivate...";
+                lblLicense.Text = string.Format(Properties.Resources.AboutDialog_LicensedTo_Tpl, LicenseValidator.Instance.LoadLicenseInfo().LicenseName);
+                btnLicense.Text = Properties.Resources.AboutDialog_Button_Deactivate;
             }
             else
             {
-                lblLicense.Text = "Not registered";
-                btnLicense.Text = "Register...";
+                lblLicense.Text = Properties.Resources.AboutDialog_NotRegistered;
+                btnLicense.Text = Properties.Resources.AboutDialog_Button_Register;
             }
         }
 

@@ -244,9 +244,7 @@ namespace TME
 
 		public static string GetHunspellPath()
 		{
-			// Where there is no entry assembly (a test host's domain), the program's own assembly
-			// gives the same folder.
-			return Path.Combine(Path.GetDirectoryName((Assembly.GetEntryAssembly() ?? typeof(AppHelpers).Assembly).Location), @"Dictionaries");
+			return Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), @"Dictionaries");
 		}
 
 		/// <summary>

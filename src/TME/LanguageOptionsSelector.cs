@@ -200,7 +200,7 @@ public class LanguageOptionsSelector :UserControl
             _ignoreEvents                = true;
 
             // Remember current selection
-            var selected                 = ListHelpers.GetSelectedItemData(cboEngine);
+            var selected                 = ListHelpers.GetSelectedItemData(cboEngine, -1);
 
             // Initialize list
             cboEngine.Items.Clear();
@@ -250,10 +250,10 @@ public class LanguageOptionsSelector :UserControl
             }
 
             // If selection is undefined, select the default
-            if( selected == 0)
+            if( selected == -1)
             {
-                // Zero stands both for no selection and for an explicit None, so either one falls
-                // back to the language default.
+                // Only no selection (-1) falls back to the language default; an explicit None (0)
+                // is kept.
                 selected = (int)LanguageOptions.GetDefaultMorphologyEngines(_langCode);
             }
             ListHelpers.SelectItemByItemData(cboEngine,selected,true);

@@ -46,11 +46,11 @@ namespace TME
     public void CheckForUpdates(bool doNotCheckRegistry = false)
     {      
       bool check;
-      // A manual check clears the stored next-check date and always runs. Automatic checks
-      // follow the registry date.
+      // A manual check clears the stored next-check date and runs only if no check has been made
+      // in this session. Automatic checks follow the registry date.
       if (doNotCheckRegistry)
       {
-        check = true;
+        check = !_updatesChecked;
         DeleteRegistryValue();
       }
       else

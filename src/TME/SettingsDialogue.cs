@@ -106,9 +106,6 @@ namespace TME
 				case "morpher":
 					index = 2;
 					break;
-				case "openai":
-					index = 3;
-					break;
 			}
 			if (index >= 0)
 				tabControl1.SelectTab(index);

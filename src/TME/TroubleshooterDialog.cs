@@ -27,14 +27,13 @@ namespace TME
             set
             {
                 _mode = value;
-                string action = value == TroubleshooterLicActivatorMode.LicenseDeactivation ? "deactivate" : "activate";
-                Text = value == TroubleshooterLicActivatorMode.LicenseDeactivation ? "Trouble Deactivating the Licence" : "Trouble Activating the Licence";
-                lblMessage.Text = string.Format(MessageTemplate, action);
+                bool deactivation = value == TroubleshooterLicActivatorMode.LicenseDeactivation;
+                Text = deactivation ? Properties.Resources.TroubleshooterDialog_Deactivation_Title : Properties.Resources.TroubleshooterDialog_Activation_Title;
+                lblMessage.Text = deactivation ? Properties.Resources.TroubleshooterDialog_Deactivation_Message : Properties.Resources.TroubleshooterDialog_Activation_Message;
             }
         }
 
         private TroubleshooterLicActivatorMode _mode;
-        private const string MessageTemplate = "If the licence cannot be {0}d here, contact support with your licence code and the computer ID below; support will {0} it for you.";
 
         private void OnSupportLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {

@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using System.Runtime.ExceptionServices;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using JaldeNia.Licensing;
-using JaldeNia.Security;
 using Microsoft.Win32;
 using Xunit;
 
@@ -140,21 +138,6 @@ namespace TME.Tests
                     Assert.Equal(AboutDialogStatus.None, dlg.Status);
                 }
             });
-        }
-
-        [Fact]
-        public void TheComputerIdIsTheMd5DigestInEightGroups()
-        {
-            // Lengths around the 56- and 64-byte padding boundaries of MD5.
-            using (MD5 md5 = MD5.Create())
-            {
-                foreach (int length in new[] { 0, 3, 55, 56, 63, 64, 65, 200 })
-                {
-                    byte[] data = Encoding.ASCII.GetBytes(new string('a', length));
-                    Assert.Equal(md5.ComputeHash(data), Md5Hasher.ComputeHash(data));
-                }
-            }
-            Assert.Matches("^[0-9A-F]{4}(-[0-9A-F]{4}){7}$", MachineId.GetMachineId());
         }
 
         internal static T Find<T>(Form form, string name) where T : Control

@@ -16,20 +16,16 @@ namespace TME.Tests
 {
     public class TermbaseManagerTests
     {
-        // AppHelpers.GetHunspellPath looks for Dictionaries beside the entry assembly (else beside
-        // the program, where the build copies the installed dictionaries). The Hunspell runs go
-        // through a domain whose entry assembly is a small host program in a folder of its own,
-        // so that they use the small test dictionary written there.
+        // AppHelpers.GetHunspellPath looks for Dictionaries beside the entry assembly. The Hunspell
+        // runs go through a domain whose entry assembly is a small host program in a folder of its
+        // own, so that they use the small test dictionary written there.
         private static readonly Lazy<AppDomain> HostDomain = new Lazy<AppDomain>(CreateHostDomain);
 
         private static AppDomain CreateHostDomain()
         {
             string dir = Path.Combine(Path.GetTempPath(), "tme-host-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(dir, "Dictionaries"));
-            string exe = Path.Combine(dir, "host.exe");
-            CompilerResults built = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
-                new CompilerParameters { GenerateExecutable = true, OutputAssembly = exe }, "class P { static void Main() {} }");
-            Assert.Empty(built.Errors);
+            string exe = WriteHostProgram(Path.Combine(dir, "host.exe"));
 
             // A small Polish dictionary: three case endings for two nouns.
             File.WriteAllText(Path.Combine(dir, "Dictionaries", "pl_PL.aff"), "SET UTF-8\nSFX A Y 3\nSFX A 0 u .\nSFX A 0 em .\nSFX A 0 y .\n");
@@ -39,6 +35,18 @@ namespace TME.Tests
                 new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
             domain.ExecuteAssembly(exe);
             return domain;
+        }
+
+        /// <summary>
+        /// Writes a program whose Main does nothing; a domain that runs it has it as its entry
+        /// assembly.
+        /// </summary>
+        internal static string WriteHostProgram(string exe)
+        {
+            CompilerResults built = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
+                new CompilerParameters { GenerateExecutable = true, OutputAssembly = exe }, "class P { static void Main() {} }");
+            Assert.Empty(built.Errors);
+            return exe;
         }
 
         /// <summary>Runs the named static method of this class in the host domain.</summary>

@@ -18,6 +18,20 @@ namespace TME.Tests
         {
             RuntimeHelpers.RunClassConstructor(typeof(LicensingTests.UiThread).TypeHandle);
         }
+
+        /// <summary>
+        /// The program finds its Hunspell dictionaries beside the entry assembly, which the tests'
+        /// domain does not have: a host program in the tests' folder, where the build copies the
+        /// dictionaries, is run once so that it becomes the domain's entry assembly (a host domain
+        /// of TermbaseManagerTests has its own).
+        /// </summary>
+        [ModuleInitializer]
+        internal static void GiveTheDomainAnEntryAssembly()
+        {
+            if (System.Reflection.Assembly.GetEntryAssembly() == null)
+                AppDomain.CurrentDomain.ExecuteAssembly(TermbaseManagerTests.WriteHostProgram(
+                    System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tests-host.exe")));
+        }
     }
 }
 

@@ -28,14 +28,11 @@ namespace TME.Tests
         }
 
         [Fact]
-        public void ANewerVersionShowsTheDialogStoresTheNextCheckDateAndAManualCheckStillRuns()
+        public void ANewerVersionShowsTheDialogStoresTheNextCheckDateAndAManualCheckAfterItOnlyClearsTheDate()
         {
             Environment.SetEnvironmentVariable(UpdateServer.LatestVersionSettingName, "99.0");
             RegistryHelpers.SaveStringValue(RegistryHive.CurrentUser, GeneralKeyPath, AppProperties.NextVersionCheckDateValueName, "");
-            LatestUpdatesNotifier.Instance.Timeout = 0;
-            // As at a fresh start: no check made yet in this session (other tests may have made one).
-            typeof(LatestUpdatesNotifier).GetField("_updatesChecked", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(LatestUpdatesNotifier.Instance, false);
+            NoCheckMadeYetInThisSession();
 
             // Start-up check: answered "in a week".
             LicensingTests.UiThread.Invoke(() => LatestUpdatesNotifier.Instance.CheckForUpdates(false));
@@ -45,10 +42,10 @@ namespace TME.Tests
             DateTime expected = DateTime.UtcNow.AddDays(7).Date.AddHours(23).AddMinutes(59).AddSeconds(59);
             Assert.Equal(expected.ToString("u", CultureInfo.InvariantCulture), ReadNextCheckDate());
 
-            // A manual check after the start-up one clears the date and shows the dialogue again.
+            // A manual check after the start-up one clears the date and runs no second check.
             LicensingTests.UiThread.Invoke(() => LatestUpdatesNotifier.Instance.CheckForUpdates(true));
             Assert.Equal("", ReadNextCheckDate());
-            Assert.NotNull(AnswerDialog("rbNextStart"));
+            Assert.Null(AnswerDialog("rbNextStart", 1500));
         }
 
         [Theory]
@@ -58,11 +55,21 @@ namespace TME.Tests
         {
             Assert.Equal("1.0.0.0", LatestUpdatesNotifier.GetCurrentProductVersion());
             Environment.SetEnvironmentVariable(UpdateServer.LatestVersionSettingName, latestVersion);
-            LatestUpdatesNotifier.Instance.Timeout = 0;
+            NoCheckMadeYetInThisSession();
 
             LicensingTests.UiThread.Invoke(() => LatestUpdatesNotifier.Instance.CheckForUpdates(true));
 
             Assert.Null(AnswerDialog("rbNextStart", 1500));
+        }
+
+        /// <summary>
+        /// As at a fresh start: no check made yet in this session (other tests may have made one).
+        /// </summary>
+        private static void NoCheckMadeYetInThisSession()
+        {
+            LatestUpdatesNotifier.Instance.Timeout = 0;
+            typeof(LatestUpdatesNotifier).GetField("_updatesChecked", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(LatestUpdatesNotifier.Instance, false);
         }
 
         private static string ReadNextCheckDate()

@@ -254,6 +254,22 @@ namespace TME.Tests
         }
 
         [Fact]
+        public void ASavedNoneEngineStaysNoneWhenTheOptionsPageShowsTheSelector()
+        {
+            LicensingTests.UiThread.Invoke(() =>
+            {
+                using (var page = new Form())
+                {
+                    // As the options page sets up English with its saved default None; showing it refills the list.
+                    var selector = new LanguageOptionsSelector { LanguageCode = "en", MorphologyEngines = JaldeNia.Morphology.MorphologyEngine.None };
+                    page.Controls.Add(selector);
+                    page.Show();
+                    Assert.Equal(JaldeNia.Morphology.MorphologyEngine.None, selector.MorphologyEngines);
+                }
+            });
+        }
+
+        [Fact]
         public void MemoqTxtExportCountsAsCsv()
         {
             Assert.True(AppHelpers.IsCsvFile("export.txt"));

@@ -1173,10 +1173,10 @@ namespace JaldeNia.CAT.Memsource
 
                             // Unless the Exact cell set no-prefix matching, the matching mode
                             // comes from the text: "log|in" becomes half-prefix and "login"
-                            // becomes full. A term with empty text keeps the half-prefix default.
+                            // becomes None. A term with empty text keeps the half-prefix default.
                             if (!string.IsNullOrEmpty(term.Text) && term.MatchingMode != CAT.FlatTermbases.FlatTbMatchingMode.NoPrefix)
                             {
-                                // Unless no-prefix matching is set explicitly, terms containing '|' use half-prefix matching and other terms full matching
+                                // Unless no-prefix matching is set explicitly, terms containing '|' use half-prefix matching and other terms no matching mode (None)
                                 term.MatchingMode = ((term.Text.IndexOf('|') >= 0) ? CAT.FlatTermbases.FlatTbMatchingMode.HalfPrefix : CAT.FlatTermbases.FlatTbMatchingMode.None);
                             }
 
