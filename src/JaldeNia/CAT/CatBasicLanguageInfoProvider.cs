@@ -344,6 +344,11 @@ namespace JaldeNia.CAT
                             mapping = new CatLanguageMapping();
                         }
 
+                        if (reader.IsEmptyElement)
+                        {
+                            positions.GoBack();
+                        }
+
                         break;
                     case XmlNodeType.Text:
                         var content = reader.Value.Trim();
@@ -468,9 +473,8 @@ namespace JaldeNia.CAT
                             break;
                     }
 
-                    // A null field still passes this check; with fuzzy search, Regex.Replace
-                    // throws on null.
-                    if (temp != string.Empty)
+                    // Null and empty fields are skipped, so Regex.Replace never sees null.
+                    if (!string.IsNullOrEmpty(temp))
                     {
                         if (fuzzySearch)
                         {
