@@ -679,9 +679,10 @@ namespace JaldeNia.CAT.MemoQ
             // in cache index order, which ProcessEntryRowFields ensures by using the same index.
             for (int i = 0; i < langLevelCount; i++)
             {
-                // GetLanguageLevel can return null, as the checks elsewhere show; here the result
-                // is used without a check.
+                // GetLanguageLevel can return null, as the checks elsewhere show; a null level is
+                // written as empty columns.
                 FlatTbEntryLanguageLevel langLevel = entry.GetLanguageLevel(i);
+                int altCount = langLevel?.TermAlternatives.Count ?? 0;
 
                 // is there any data to write for the i'th language level? if not, do not write the
                 // fields (there can be Def without Term, etc)
@@ -689,11 +690,11 @@ namespace JaldeNia.CAT.MemoQ
                 {
                     if ((writeOriginalColumnsOnly && ((_originalColumns & OptionalOriginalColumn.Definition) == OptionalOriginalColumn.Definition)) || (!writeOriginalColumnsOnly))
                     {
-                        colValues.Add(langLevel.Definition == null ? string.Empty : langLevel.Definition.ToString());
+                        colValues.Add(langLevel?.Definition == null ? string.Empty : langLevel.Definition.ToString());
                     }
 
                     // non-exceeding number of term alternatives
-                    foreach (FlatTbTerm term in langLevel.TermAlternatives)
+                    foreach (FlatTbTerm term in langLevel?.TermAlternatives ?? Enumerable.Empty<FlatTbTerm>())
                     {
                         colValues.Add(term.Text);
                         colValues.Add(GetTermInfoString(term));
@@ -704,9 +705,9 @@ namespace JaldeNia.CAT.MemoQ
                     }
 
                     // pad with empty columns if needed
-                    if (languageLevelTermCounts[i] > langLevel.TermAlternatives.Count)
+                    if (languageLevelTermCounts[i] > altCount)
                     {
-                        for(int j = 0; j < languageLevelTermCounts[i] - langLevel.TermAlternatives.Count; j++)
+                        for(int j = 0; j < languageLevelTermCounts[i] - altCount; j++)
                         {
                             colValues.Add(string.Empty);
                             colValues.Add(string.Empty);
