@@ -157,6 +157,7 @@ namespace JaldeNia.Morphology.Hunspell
 									// first check if the addition is empty -- if so, just let the valid flag be true
 									// its just that sometimes validity is more complex and we need to check for more things in that case
 									if (addition.Length == 0
+										|| contextualWordForm.Length == 0
 										|| (addition.Length < contextualWordForm.Length
 											&& String.Equals(addition, contextualWordForm.Substring(0, addition.Length), StringComparison.OrdinalIgnoreCase)))
 									{
