@@ -72,7 +72,7 @@ namespace JaldeNia.Morphology.Hunspell
 					}
 
 					// now the "result homonyms" will be stored in the wordForms; 
-					wordForms = GetHomonymWordForms(allHomonymWordForms, out alternativeHomonymWordForms);
+					wordForms = GetHomonymWordForms(allHomonymWordForms, out alternativeHomonymWordForms) ?? new List<string>();
 				}
 				else
 				{
