@@ -120,9 +120,11 @@ namespace JaldeNia.UI
 		private void ShowHideChildControl(int index, bool show)
 		{
 			if ((this.Controls.Count > 0) && (index >= 0)) {
-				// Assumes a separator sits between every pair of children, so child 2 is
+				// With separators shown, one sits between every pair of children, so child 2 is
 				// Controls[4] and its separator is Controls[3].
-				index *= 2;
+				if (_horizontalSeparators) {
+					index *= 2;
+				}
 				if (this.Controls.Count <= index) {
 					return;
 				}
