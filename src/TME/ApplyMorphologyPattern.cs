@@ -47,7 +47,17 @@ namespace TME
         /// Flags of the engines whose options are shown, in the fixed order Database, OpenAI,
         /// Morpher, Hunspell.
         /// </summary>
-        public MorphologyEngine AvailableMorphologyEngines { get; set; }
+        public MorphologyEngine AvailableMorphologyEngines
+        {
+            get { return availableMorphologyEngines; }
+            set
+            {
+                availableMorphologyEngines = value;
+                CheckFirstOptionButton();
+            }
+        }
+
+        private MorphologyEngine availableMorphologyEngines;
 
         /// <summary>
         /// Only engines that are also available can show the warning, since unavailable options are

@@ -278,14 +278,18 @@ namespace TME.Tests
                     List<iGRow> rows = DataRows(window);
                     Select(window, rows[0], rows[1]);
 
+                    bool firstAvailableChecked = false;
                     Answering(form =>
                     {
                         if (!(form is ApplyMorphologyPattern))
                             return false;
-                        Get<RadioButton>(form, "optHunspell").Checked = true;
+                        // Hunspell is the only engine with suggestions, so it is checked first.
+                        firstAvailableChecked = Get<RadioButton>(form, "optHunspell").Checked;
                         Click(form, "btnContinue");
                         return true;
                     }, () => Get<ToolStripButton>(window, "toolStripButtonApply").PerformClick());
+
+                    Assert.True(firstAvailableChecked);
 
                     foreach (iGRow row in rows.Take(2))
                     {
