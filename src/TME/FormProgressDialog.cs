@@ -37,6 +37,8 @@ namespace TME
       // The bar stays hidden and Cancel stays disabled until the timer starts the work.
       this.ShowHideProgressBar(false);
       this.btnCancel.Enabled = false;
+      // Closing is left to OnCancelButtonClick, so the button itself carries no dialog result.
+      this.btnCancel.DialogResult = DialogResult.None;
 
       this.Closed += (sender, args)
                      =>
@@ -58,9 +60,7 @@ namespace TME
     {
       if ((this._inProgress) && (this._cancellationTokenSource != null))
       {
-        // The button's DialogResult would otherwise close the dialog while the run goes on.
-        this.DialogResult = DialogResult.None;
-        if (this.CanCancelProcessing()) {
+        if (this.CanCancelProcessing() && this._inProgress) {
           this.HandleCancel();
           this._cancellationTokenSource.Cancel();
         }

@@ -139,6 +139,8 @@ namespace TermInflectionApp
             InitializeComponent();
             InitializeGrid(ctlProgress);
             LocalizeUi();
+            // Closing is left to OnCancelButtonClick, so the button itself carries no dialog result.
+            btnCancel.DialogResult = DialogResult.None;
 
             // The selector dialog is created on demand and is not in components, so it is disposed
             // here.
