@@ -550,7 +550,7 @@ namespace TME
             termbaseManager.FilePath = selectedFile;
 
             // Use morpher
-            termbaseManager.UseMorpher = true;
+            termbaseManager.UseMorpher = useMorpher;
             // Set morphology pattern database.
             termbaseManager.SetMorphologyPatternDatabaseOptions(AppHelpers.GetMorphologyPatternDbPath());
 
