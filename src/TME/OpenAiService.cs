@@ -241,7 +241,7 @@ public class OpenAiService : IDisposable
                                 RecreateCacheTable(conn);
 
                                 // Подготовка команды.
-                                foreach (KeyValuePair<string, CacheInfo> curTermFormPair in _unflushedTermFormCache)
+                                foreach (KeyValuePair<(string Term, string Language), CacheInfo> curTermFormPair in _unflushedTermFormCache)
                                 {
                                     // Rows are appended with INSERT and no uniqueness constraint,
                                     // so flushing a term already stored adds a second row; lookups
@@ -251,7 +251,7 @@ public class OpenAiService : IDisposable
                                         cmd.CommandText =
                                             "INSERT INTO InflectionCache (Term, TermForms, SaveDateTime, Language) " +
                                             "VALUES (@term, @forms, DATETIME('now'), @lang);";
-                                        cmd.Parameters.Add(new SqliteParameter("@term", curTermFormPair.Key));
+                                        cmd.Parameters.Add(new SqliteParameter("@term", curTermFormPair.Key.Term));
                                         cmd.Parameters.Add(new SqliteParameter("@forms",
                                             curTermFormPair.Value.TermForms));
                                         cmd.Parameters.Add(new SqliteParameter("@lang", curTermFormPair.Value.Language));
@@ -267,15 +267,15 @@ public class OpenAiService : IDisposable
                                 RecreateIgnoreListTable(conn);
 
                                 // Подготовка команды.
-                                foreach (KeyValuePair<string, string> curException in _unflushedExceptionCache)
+                                foreach ((string Term, string Language) curException in _unflushedExceptionCache)
                                 {
                                     using (SqliteCommand cmd = conn.CreateCommand())
                                     {
                                         cmd.CommandText =
                                             "INSERT INTO Exceptions (Term, Language, SaveDateTime) " +
                                             "VALUES (@term, @lang, DATETIME('now'));";
-                                        cmd.Parameters.Add(new SqliteParameter("@term", curException.Key));
-                                        cmd.Parameters.Add(new SqliteParameter("@lang", curException.Value));
+                                        cmd.Parameters.Add(new SqliteParameter("@term", curException.Term));
+                                        cmd.Parameters.Add(new SqliteParameter("@lang", curException.Language));
                                         cmd.ExecuteNonQuery();
                                     }
                                 }
@@ -387,19 +387,19 @@ public class OpenAiService : IDisposable
 
             // Добавление первой записи.
             _unflushedTermFormCache =
-                new Dictionary<string, CacheInfo>(StringComparer.Ordinal)
+                new Dictionary<(string Term, string Language), CacheInfo>
                 {
-                    {term, new CacheInfo(_cacheSerializer.Serialize(termForms), langCode)}
+                    {(term, langCode), new CacheInfo(_cacheSerializer.Serialize(termForms), langCode)}
                 };
         }
         else
         {
             // Проверка, есть ли уже такая запись.
-            if (_unflushedTermFormCache.ContainsKey(term)) return;
+            if (_unflushedTermFormCache.ContainsKey((term, langCode))) return;
 
             // Добавление записи.
             CreateCacheSerializerIfNull();
-            _unflushedTermFormCache.Add(term,
+            _unflushedTermFormCache.Add((term, langCode),
                 new CacheInfo(_cacheSerializer.Serialize(termForms), langCode));
         }
     }
@@ -425,7 +425,7 @@ public class OpenAiService : IDisposable
         // Поиск в несохранённом кэше.
         // Если found == true, то value не может быть == null, см. код: WriteToCache.
         if (_unflushedTermFormCache != null &&
-            _unflushedTermFormCache.TryGetValue(term, out var value))
+            _unflushedTermFormCache.TryGetValue((term, langCode), out var value))
         {
             CreateCacheSerializerIfNull();
             return _cacheSerializer.Deserialize(value.TermForms);
@@ -553,18 +553,18 @@ public class OpenAiService : IDisposable
         {
             // Добавление первой записи.
             _unflushedExceptionCache =
-                new Dictionary<string, string>(StringComparer.Ordinal)
+                new HashSet<(string Term, string Language)>
                 {
-                    {ignoredTerm, langCode},
+                    (ignoredTerm, langCode),
                 };
         }
         else
         {
             // Проверка, есть ли уже такая запись.
-            if (_unflushedExceptionCache.ContainsKey(ignoredTerm)) return;
+            if (_unflushedExceptionCache.Contains((ignoredTerm, langCode))) return;
 
             // Добавление записи.
-            _unflushedExceptionCache.Add(ignoredTerm, langCode);
+            _unflushedExceptionCache.Add((ignoredTerm, langCode));
         }
     }
 
@@ -586,7 +586,7 @@ public class OpenAiService : IDisposable
 
         // Поиск в несохранённом списке исключений.
         if (_unflushedExceptionCache != null &&
-            _unflushedExceptionCache.ContainsKey(ignoredTerm)) return true;
+            _unflushedExceptionCache.Contains((ignoredTerm, langCode))) return true;
 
         // Поиск запроса в базе данных.
         // Если присутсвует информация об ошибке в прошлом происходившем открытии файла списка исключении,
@@ -740,13 +740,13 @@ public class OpenAiService : IDisposable
     /// <summary>
     /// Неофициальная закрытая база, используемая для кэширования слов.
     /// </summary>
-    private Dictionary<string, CacheInfo>
+    private Dictionary<(string Term, string Language), CacheInfo>
         _unflushedTermFormCache;
 
     /// <summary>
     /// Неофициальная закрытая база, используемая в качестве списка исключений.
     /// </summary>
-    private Dictionary<string, string> _unflushedExceptionCache;
+    private HashSet<(string Term, string Language)> _unflushedExceptionCache;
 
     /// <summary>
     /// Используется ли таблица кэша словоформ в базе данных.

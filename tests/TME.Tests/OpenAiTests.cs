@@ -130,15 +130,19 @@ namespace TME.Tests
             using (OpenAiService service = CreateService())
             {
                 CreateGenerator(service).GetInfo(term, "ru", CancellationToken.None);
+                // Before the flush too, the Russian forms are not the answer for the Ukrainian word.
+                Assert.Contains("машиною", service.GetInflections("машина", "Ukrainian", "uk", CancellationToken.None));
                 service.FlushCachesToDatabase();
             }
 
-            // A refused key would fail any request, so the forms can only come from the database.
+            // A refused key would fail any request, so the forms can only come from the database,
+            // each language's from its own row.
             using (OpenAiService service = CreateService("sk-refused0123456789abcdefghijklmnopqrstuvwxyzABCDEFG"))
             {
                 TermTextMorphologyInfo info = CreateGenerator(service).GetInfo(term.Clone(), "ru", CancellationToken.None);
                 Assert.Contains("машинами", info.WordForms[0]);
-                Assert.Throws<HttpRequestException>(() => service.GetInflections("машина", "Russian", "uk", CancellationToken.None));
+                Assert.Contains("машиною", service.GetInflections("машина", "Ukrainian", "uk", CancellationToken.None));
+                Assert.Throws<HttpRequestException>(() => service.GetInflections("машина", "Kazakh", "kk", CancellationToken.None));
             }
             Assert.Equal(1, CountCachedRows("машина"));
         }
