@@ -597,8 +597,8 @@ namespace TME
                 {
                     result.Id = savedMorphologies[recordIdx].Id;
                     // The comparisons are ordinal, so a change only in letter case of the term or
-                    // pattern still triggers an update. Matching mode differences alone do not.
-                    if (!string.Equals(morphologyPattern, savedMorphologies[recordIdx].MorphologyPattern, StringComparison.Ordinal) || !string.Equals(term, savedMorphologies[recordIdx].Term, StringComparison.Ordinal))
+                    // pattern still triggers an update. A matching mode difference alone does too.
+                    if (!string.Equals(morphologyPattern, savedMorphologies[recordIdx].MorphologyPattern, StringComparison.Ordinal) || !string.Equals(term, savedMorphologies[recordIdx].Term, StringComparison.Ordinal) || savedMorphologies[recordIdx].MatchingMode != matchingMode)
                     {
                         result.NeedUpdating = true;
                     }
@@ -639,8 +639,8 @@ namespace TME
             /// </summary>
             public int Id { get; set; }                 // If there is a match, the id has a value > 0
             /// <summary>
-            /// This is only meaningful when Id is greater than 0. It is true when the stored term
-            /// or pattern differs from the one being saved.
+            /// This is only meaningful when Id is greater than 0. It is true when the stored term,
+            /// pattern or matching mode differs from the one being saved.
             /// </summary>
             public bool NeedUpdating { get; set; }      // Indicates that the matching record has other properties updated than the requested.
         }

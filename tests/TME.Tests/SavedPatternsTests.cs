@@ -42,6 +42,10 @@ namespace TME.Tests
             Assert.Equal(FlatTbMatchingMode.Custom, found.MatchingMode);
             Assert.False(found.IsFuzzy);
             Assert.Null(Find("house", "de", false, TermAppCatTool.MemoQ));
+
+            // A new matching mode alone is saved as well.
+            Assert.True(_patterns.SaveMorphologyPattern(null, "house", "house|", "en", false, TermAppCatTool.MemoQ, FlatTbMatchingMode.HalfPrefix));
+            Assert.Equal(FlatTbMatchingMode.HalfPrefix, Find("house", "en", false, TermAppCatTool.MemoQ).MatchingMode);
         }
 
         [Fact]
