@@ -318,12 +318,12 @@ namespace TME
 													Testing_Hunspell.DicWordInfo affixedWord = new Testing_Hunspell.DicWordInfo
 													{
 														Word = baseWord,
-														AffixList = w.AffixList
+														AffixList = prefixes.Aggregate(w.AffixList, (s, p) => s.Replace(p.Key, ""))
 													};
 
 													// The for loop reads Count on each step, so words
-													// added here are visited in the same pass and can
-													// take further prefixes.
+													// added here are visited in the same pass, but they
+													// carry no prefix flags and take no further prefix.
 													generateWords.Add(affixedWord);
 													mergedAffix = true;
 												}

@@ -260,8 +260,8 @@ namespace TermInflectionApp
 							DicWordInfo w;
 
 							// Count is re-read on every iteration, so words appended during this
-							// pass are expanded in the same pass. This lets a prefixed word pick
-							// up further prefixes.
+							// pass are visited in the same pass, but they carry no prefix flags
+							// and take no further prefix.
 							for (n = 0; n < lstWordsForProcessing.Count; n++)
 							{
 								w = lstWordsForProcessing[n];
@@ -300,7 +300,7 @@ namespace TermInflectionApp
 										var wMod = new DicWordInfo()
 										{
 											Word = modified,
-											AffixList = w.AffixList
+											AffixList = prefixes.Aggregate(w.AffixList, (s, p) => s.Replace(p.Key, ""))
 										};
 										lstWordsForProcessing.Add(wMod);
 										ready = true;
