@@ -339,7 +339,7 @@ namespace TME
         /// </summary>
         public void ShrinkVariablePart()
         {
-            if (_variablePartStart >= GetMinimumFixedPartLength())
+            if (_variablePartStart >= Math.Min(GetMinimumFixedPartLength(), FrozenPartStart == -1 ? _text.Length : FrozenPartStart))
             {
                 if (_variablePartStart < _text.Length)
                 {

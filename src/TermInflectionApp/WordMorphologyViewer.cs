@@ -320,9 +320,10 @@ namespace TermInflectionApp
 		{
 			int minVariablePartLength = this.GetMinimumFixedPartLength();
 
-			// Nothing changes while the start is below the minimum, which includes the -1 "no
-			// variable part" marker.
-			if (_variablePartStart >= minVariablePartLength)
+			// Nothing changes while the start is below the minimum (or below the frozen start or
+			// text end when the minimum lies beyond it), which includes the -1 "no variable part"
+			// marker.
+			if (_variablePartStart >= Math.Min(minVariablePartLength, _frozenPartStart == INVALID_ROOTMARK ? _text.Length : _frozenPartStart))
 			{
 				if (_variablePartStart < _text.Length)
 				{
