@@ -242,7 +242,7 @@ namespace TermInflectionApp
             // Once processing ends the token source is null, so the same button closes the dialog.
             if (_inProgress && _cancellationTokenSource != null)
             {
-                if (CanCancelProcessing())
+                if (CanCancelProcessing() && _inProgress)
                 {
                     HandleCancel();
                     // HandleCancel disables the button, so a confirmed cancel cannot be requested
