@@ -171,6 +171,7 @@ namespace TermInflectionApp
             {
                 _ignoreEvents = true;
                 ListHelpers.SelectItemByItemData(cboEngine, (int)value, false);
+                _lastSelectedEngine = MorphologyEngines;
                 _ignoreEvents = false;
             }
         }
