@@ -1240,7 +1240,7 @@ namespace TME
 					// has, which also keeps form[k] in range.
 					if (form.Length < term.Length)
 					{
-						sameForBeginning = form.Length;
+						sameForBeginning = Math.Min(sameForBeginning, form.Length);
 					}
 
 					// sameForBeginning starts from the previous result, so the shared prefix can
@@ -1521,7 +1521,7 @@ namespace TME
 										// alreadyAdded shifts the insertion point past marks
 										// already inserted into newWordPart, since wordPartPos
 										// counts only characters of the unmarked part.
-										newWordPart = newWordPart.Substring(0, wordPartPos + alreadyAdded) + lastSpecialChar + newWordPart.Substring(wordPartPos);
+										newWordPart = newWordPart.Substring(0, wordPartPos + alreadyAdded) + lastSpecialChar + newWordPart.Substring(wordPartPos + alreadyAdded);
 										alreadyAdded++;
 									}
 								}

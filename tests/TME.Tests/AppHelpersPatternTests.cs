@@ -78,5 +78,14 @@ namespace TME.Tests
             Assert.Equal("сетев|ой адаптер", pattern);
             Assert.Equal(FlatTbMatchingMode.Custom, mode);
         }
+
+        [Fact]
+        public void SavedPatternWithTwoMarksInOneWordIsPutOnTheTerm()
+        {
+            TermText marked = AppHelpers.AddSpecialSymbols_FromPattern(Read("сетевой адаптер"), "сетев|ой* адаптер");
+
+            Assert.Equal("сетев|ой* адаптер", marked.Text);
+            Assert.Equal("сетев|ой*", marked.Words[0].Parts[0].Text);
+        }
     }
 }
