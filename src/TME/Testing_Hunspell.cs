@@ -392,9 +392,13 @@ namespace TME
 			Dictionary<string, DicWordInfo> words = new Dictionary<string, DicWordInfo>(StringComparer.Ordinal);
 			List<DicWordInfo> orderedWords = new List<DicWordInfo>();
 
+			Encoding resultEncoding = null;
 			foreach (string path in files)
 			{
-				string[] lines = File.ReadAllLines(path);
+				Encoding dicEncoding = GetDicEncoding(path);
+				if (path == files[0])
+					resultEncoding = dicEncoding;
+				string[] lines = dicEncoding != null ? File.ReadAllLines(path, dicEncoding) : File.ReadAllLines(path);
 
 				for (int i = 0; i < lines.Length; i++)
 				{
@@ -460,9 +464,25 @@ namespace TME
 			fileLines.Add(orderedWords.Count.ToString());
 			fileLines.AddRange(orderedWords.Select(w => w.GetLineText()));
 
-			// No encoding is given, so the joined file is written as UTF-8, and the inputs were
-			// read as UTF-8 as well.
-			File.WriteAllLines(newPath, fileLines);
+			// The result keeps the encoding declared in the first file's .aff file. Without an
+			// encoding argument, WriteAllLines writes UTF-8 without a byte order mark.
+			if (resultEncoding != null)
+				File.WriteAllLines(newPath, fileLines, resultEncoding);
+			else
+				File.WriteAllLines(newPath, fileLines);
+		}
+
+		private Encoding GetDicEncoding(string dicPath)
+		{
+			string affPath = Path.Combine(Path.GetDirectoryName(dicPath), Path.GetFileNameWithoutExtension(dicPath) + ".aff");
+			if (!File.Exists(affPath))
+				return null;
+
+			var reader = new HunspellReader(dicPath, affPath);
+			if (reader.Read() == null || reader.EncodingCode == 0)
+				return null;
+
+			return Encoding.GetEncoding(reader.EncodingCode);
 		}
 
 		/// <summary>

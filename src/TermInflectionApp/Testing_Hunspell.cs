@@ -370,9 +370,13 @@ namespace TermInflectionApp
 			var wordsInResult = new Dictionary<string, DicWordInfo>(StringComparer.Ordinal);	// whole updated DIC file content without the first (word count) line
 			var lstResultInOrder = new List<DicWordInfo>();									// same as wordsInResult, but in the proper order
 
+			Encoding resultEncoding = null;
 			foreach (var dicPath in dicPaths)
 			{
-				var lines = File.ReadAllLines(dicPath);
+				Encoding dicEncoding = GetDicEncoding(dicPath);
+				if (dicPath == dicPaths[0])
+					resultEncoding = dicEncoding;
+				var lines = dicEncoding != null ? File.ReadAllLines(dicPath, dicEncoding) : File.ReadAllLines(dicPath);
 				for (int i = 0; i < lines.Length; i++)
 				{
 					if (i == 0)
@@ -436,8 +440,25 @@ namespace TermInflectionApp
 			var resultLinesFromDic = new List<string>();
 			resultLinesFromDic.Add(lstResultInOrder.Count.ToString());
 			resultLinesFromDic.AddRange(lstResultInOrder.Select(w => w.GetLineText()));
-			// Without an encoding argument, WriteAllLines writes UTF-8 without a byte order mark.
-			File.WriteAllLines(resultDicFilename, resultLinesFromDic);
+			// The result keeps the encoding declared in the first file's .aff file. Without an
+			// encoding argument, WriteAllLines writes UTF-8 without a byte order mark.
+			if (resultEncoding != null)
+				File.WriteAllLines(resultDicFilename, resultLinesFromDic, resultEncoding);
+			else
+				File.WriteAllLines(resultDicFilename, resultLinesFromDic);
+		}
+
+		private Encoding GetDicEncoding(string dicPath)
+		{
+			string affPath = Path.Combine(Path.GetDirectoryName(dicPath), Path.GetFileNameWithoutExtension(dicPath) + ".aff");
+			if (!File.Exists(affPath))
+				return null;
+
+			var reader = new HunspellReader(dicPath, affPath);
+			if (reader.Read() == null || reader.EncodingCode == 0)
+				return null;
+
+			return Encoding.GetEncoding(reader.EncodingCode);
 		}
 
 		string GetMergedAffixList(DicWordInfo w1, DicWordInfo w2)
