@@ -424,6 +424,9 @@ namespace TME.Tests
 
         public static bool Click(Control root, string name)
         {
+            // A tick can come before the shown form has its handle.
+            if (!root.IsHandleCreated)
+                return false;
             var button = (Button)root.Controls.Find(name, true).Single();
             root.BeginInvoke((MethodInvoker)(() => button.PerformClick()));
             return true;
