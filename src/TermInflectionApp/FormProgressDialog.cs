@@ -139,6 +139,8 @@ namespace TermInflectionApp
             InitializeComponent();
             InitializeGrid(ctlProgress);
             LocalizeUi();
+            // Closing is left to OnCancelButtonClick, so the button itself carries no dialog result.
+            btnCancel.DialogResult = DialogResult.None;
 
             // The selector dialog is created on demand and is not in components, so it is disposed
             // here.
@@ -240,7 +242,7 @@ namespace TermInflectionApp
             // Once processing ends the token source is null, so the same button closes the dialog.
             if (_inProgress && _cancellationTokenSource != null)
             {
-                if (CanCancelProcessing())
+                if (CanCancelProcessing() && _inProgress)
                 {
                     HandleCancel();
                     // HandleCancel disables the button, so a confirmed cancel cannot be requested
