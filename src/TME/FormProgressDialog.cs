@@ -600,7 +600,7 @@ namespace TME
       // Updates are throttled to one per 100 ms. A last value larger than the current one means
       // the count has wrapped, and it updates at once. For example, with last = 1000, current 1050
       // is skipped and 1100 updates.
-      if ((this._lastProgressUpdate > currentTickCount) || (currentTickCount >= this._lastProgressUpdate && (currentTickCount - this._lastProgressUpdate >= 100)))
+      if ((this._lastProgressUpdate > currentTickCount) || (currentTickCount >= this._lastProgressUpdate && (currentTickCount - this._lastProgressUpdate >= _progressInterval)))
       {
         this._lastProgressUpdate = currentTickCount;
         this.progressBar1.Value = this._progressHandler.GetTotalPercentInt(progressEventArgs.Value);
@@ -796,7 +796,7 @@ namespace TME
       this.ctlProgress.Rows.Count = this._loggingQueue.Count;
 
       int currentTickCount = Environment.TickCount & Int32.MaxValue;
-      if ((this._lastLogWindowUpdate > currentTickCount) || (currentTickCount >= this._lastLogWindowUpdate && (currentTickCount - this._lastLogWindowUpdate >= 100))) {
+      if ((this._lastLogWindowUpdate > currentTickCount) || (currentTickCount >= this._lastLogWindowUpdate && (currentTickCount - this._lastLogWindowUpdate >= _logWindowUpdateInterval))) {
         this._lastLogWindowUpdate = currentTickCount;
         this.ctlProgress.Rows[this.ctlProgress.Rows.Count - 1].EnsureVisible();
       }
