@@ -430,9 +430,7 @@ namespace TME
 			}
 
 			// "Combine" can merge paths, so if there is already a filename at the end of it, it will overwrite the old filename.
-			var combinedPath = Path.Combine(newDirectory, fileName);
-
-			return combinedPath;
+			return Path.Combine(newDirectory, fileName);
 		}
 
 		/// <summary>
@@ -1682,13 +1680,13 @@ namespace TME
 			// Appends "-01", "-02", and so on until the name is unused, so backups taken within
 			// the same minute do not overwrite each other.
 			var retryIndex = 0;
-			var oldName = Path.GetDirectoryName(filePath);
+			var directory = Path.GetDirectoryName(filePath);
 			var secondHalf = Path.GetFileNameWithoutExtension(filePath) + "_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm");
 			var extension = Path.GetExtension(filePath);
 			var newName = string.Empty;
 			while (true)
 			{
-				newName = Path.Combine(oldName, secondHalf + (retryIndex > 0 ? string.Format("-{0:00}", retryIndex) : string.Empty) + extension);
+				newName = Path.Combine(directory, secondHalf + (retryIndex > 0 ? string.Format("-{0:00}", retryIndex) : string.Empty) + extension);
 				if (!File.Exists(newName))
 					break;
 				retryIndex++;

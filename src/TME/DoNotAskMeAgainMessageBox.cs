@@ -177,9 +177,7 @@ namespace TME
 
             messageBox.SetDoNotShowThisMessageRegistrySaveLocation(registryHive, regKeyPath, regValueName);
 
-            var result = messageBox.ShowDialog();
-
-            return result;
+            return messageBox.ShowDialog();
         }
 
         /// <summary>
@@ -240,15 +238,15 @@ namespace TME
             // The 64-bit view is fixed, so 32-bit and 64-bit processes use the same key.
             using var registryKeyBase = RegistryKey.OpenBaseKey(registryHive, RegistryView.Registry64);
 
-            RegistryKey? regKeyValueName = null;
+            RegistryKey? subKey = null;
             try
             {
                 // Opens the key for writing, or creates it when it does not exist yet.
-                regKeyValueName = registryKeyBase.OpenSubKey(regKeyPath, true) ?? registryKeyBase.CreateSubKey(regKeyPath);
-                if (regKeyValueName != null)
+                subKey = registryKeyBase.OpenSubKey(regKeyPath, true) ?? registryKeyBase.CreateSubKey(regKeyPath);
+                if (subKey != null)
                 {
                     // The enum is stored as its integer value in a DWORD.
-                    regKeyValueName.SetValue(regValueName, value, RegistryValueKind.DWord);
+                    subKey.SetValue(regValueName, value, RegistryValueKind.DWord);
                     return true;
                 }
             }
@@ -257,7 +255,7 @@ namespace TME
             }
             finally
             {
-                regKeyValueName?.Dispose();
+                subKey?.Dispose();
             }
 
             return false;
@@ -273,15 +271,15 @@ namespace TME
             var result = DoNotAskMeAgainDialogResult.Ask;
 
             using var registryKeyBase = RegistryKey.OpenBaseKey(registryHive, RegistryView.Registry64);
-            RegistryKey? regKeyValueName = null;
+            RegistryKey? subKey = null;
             try
             {
-                regKeyValueName = registryKeyBase.OpenSubKey(regKeyPath);
+                subKey = registryKeyBase.OpenSubKey(regKeyPath);
                 // A missing value reads as 0, and its text parses to the enum member with value 0.
                 // TryParse also accepts integers that no member names; Show then treats such a
                 // result as neither silent answer.
-                if (regKeyValueName != null
-                    && Enum.TryParse(regKeyValueName.GetValue(regValueName, 0).ToString(), out DoNotAskMeAgainDialogResult resultTemp))
+                if (subKey != null
+                    && Enum.TryParse(subKey.GetValue(regValueName, 0).ToString(), out DoNotAskMeAgainDialogResult resultTemp))
                 {
                     return resultTemp;
                 }
@@ -291,7 +289,7 @@ namespace TME
             }
             finally
             {
-                regKeyValueName?.Dispose();
+                subKey?.Dispose();
             }
 
             return result;

@@ -80,14 +80,13 @@ namespace TME
 				// The colors are written into the generated RTF, so the runs are rendered again
 				// after every color change.
 				_viewer.SetRuns(_termRuns);
-				string rtf = _viewer.Rtf;
-				richTextBox1.Rtf = rtf;
+				richTextBox1.Rtf = _viewer.Rtf;
 				}
 			}
 
 		private List<IMorphologyViewerRun> GenerateRuns()
 			{
-			WordBreaker worddigger
+			WordBreaker wordBreaker
 				= new WordBreaker(
 					WordBreakOptions.ApostropheIsIWB |
 					WordBreakOptions.HyphenMinusIsIWB |
@@ -97,7 +96,7 @@ namespace TME
 
 			GenericTermWordSplitter splitter = new GenericTermWordSplitter();
 
-			TermTextReader Reader = new TermTextReader(worddigger, splitter);
+			TermTextReader Reader = new TermTextReader(wordBreaker, splitter);
 
 			string testString = "юл|а-пил|а";
 			List<TermText> termTexts = Reader.Read(testString);

@@ -204,37 +204,37 @@ public class LanguageOptionsSelector :UserControl
 
             // Initialize list
             cboEngine.Items.Clear();
-            var isLangSupported          = LanguageOptions.IsMorpherLanguage(_langCode);
+            var isMorpherLanguage        = LanguageOptions.IsMorpherLanguage(_langCode);
             LanguageOptions.IsMorpherLanguageDefault(_langCode);
             var isEnabledLanguage        = AppHelpers.IsMorphologyEnabledLanguageCode(_langCode);
-            bool two                     = true;
+            bool offerOpenAi             = true;
 
             // Add item to list, based on language
-            if( morphDefault && isLangSupported && isEnabledLanguage)
+            if( morphDefault && isMorpherLanguage && isEnabledLanguage)
             {
                 // With every condition true, the list order runs from combined to single engines:
                 // H+M+O, M+O, H+M, M, H+O, O, H. A language that is neither supported nor enabled
                 // gets only OpenAI and None.
                 AddEngineToList(MorphologyEngine.Hunspell | MorphologyEngine.Morpher | MorphologyEngine.OpenAI);
             }
-            if( two && isLangSupported)
+            if( offerOpenAi && isMorpherLanguage)
             {
                 AddEngineToList(MorphologyEngine.Morpher | MorphologyEngine.OpenAI);
             }
-            if( isLangSupported && isEnabledLanguage)
+            if( isMorpherLanguage && isEnabledLanguage)
             {
                 AddEngineToList(MorphologyEngine.Hunspell | MorphologyEngine.Morpher);
             }
-            if( isLangSupported)
+            if( isMorpherLanguage)
             {
                 AddEngineToList(MorphologyEngine.Morpher);
             }
 
-            if( two && isEnabledLanguage)
+            if( offerOpenAi && isEnabledLanguage)
             {
                 AddEngineToList(MorphologyEngine.Hunspell | MorphologyEngine.OpenAI);
             }
-            if( two)
+            if( offerOpenAi)
             {
                 AddEngineToList(MorphologyEngine.OpenAI);
             }
