@@ -359,8 +359,7 @@ namespace TME
             RegistryHelpers.SaveIntegerValue(RegistryHive.CurrentUser, "Software\\Term Morphology Editor\\General", "MainDialogWidth", currentWidth);
             var value = this.WindowState == FormWindowState.Maximized ? "maximized" : "normal";
             RegistryHelpers.SaveStringValue(RegistryHive.CurrentUser, "Software\\Term Morphology Editor\\General", "MainDialogState" , value);
-            var main = this.pnlMainContainer.SplitterDistance;
-            RegistryHelpers.SaveIntegerValue(RegistryHive.CurrentUser, "Software\\Term Morphology Editor\\General", "MainDialogPanel1", main);
+            RegistryHelpers.SaveIntegerValue(RegistryHive.CurrentUser, "Software\\Term Morphology Editor\\General", "MainDialogPanel1", this.pnlMainContainer.SplitterDistance);
         }
 
         private void RestoreFormSizeAndSplitterDistances()

@@ -156,9 +156,7 @@ namespace TME
 
         public override bool CanStartProcessing()
         {
-            var canStart = base.CanStartProcessing();
-
-            return canStart;
+            return base.CanStartProcessing();
         }
 
         /// <summary>

@@ -175,8 +175,8 @@ namespace TME {
             ChangeOptionbuttonFonts();
             ChangeWizardHeaderFonts();
 
-            // memoQ is the default tool. Because this runs before the handler at 168 is attached,
-            // OnCatToolChanged does not fire for it.
+            // memoQ is the default tool. This runs before OnCatToolChanged is attached, so the
+            // handler does not fire for it.
             optMemoq.Checked = true;
 
             HideAllPageContainers();
@@ -1719,12 +1719,12 @@ namespace TME {
                     IBasicLanguageInfo langInfo = languageProvider.GetInfo(code);
 
                     if (langInfo != null) {
-                        LanguageOptionsSelector x = new LanguageOptionsSelector();
-                        x.LanguageName = TermAppResourceHelpers.GetLocalizedLanguageName(langInfo.Code, true, tool, langInfo.Name);
-                        x.LanguageCode = langInfo.Code;
-                        x.OptionsChanged += OnLanguageOptionsChanged;
+                        LanguageOptionsSelector selector = new LanguageOptionsSelector();
+                        selector.LanguageName = TermAppResourceHelpers.GetLocalizedLanguageName(langInfo.Code, true, tool, langInfo.Name);
+                        selector.LanguageCode = langInfo.Code;
+                        selector.OptionsChanged += OnLanguageOptionsChanged;
 
-                        SetupLanguageOptionsSelector(x);
+                        SetupLanguageOptionsSelector(selector);
 
                         // Current values are written to _langOptions even when the user changes
                         // nothing. NeedMorpherSettingsPage reads only this bag, so it then sees
@@ -1733,16 +1733,16 @@ namespace TME {
                             _langOptions = new PropertyBag();
                         }
 
-                        _langOptions[langInfo.Code + LangSetting_Engine] = (int)x.MorphologyEngines;
-                        _langOptions[langInfo.Code + LangSetting_AcronymMorphing] = x.AcronymMorphing;
-                        _langOptions[langInfo.Code + LangSetting_NoApplySuggestions] = x.NoApplySuggestions;
-                        _langOptions[langInfo.Code + LangSetting_NoExactHunspell] = x.NoExactHunspell;
+                        _langOptions[langInfo.Code + LangSetting_Engine] = (int)selector.MorphologyEngines;
+                        _langOptions[langInfo.Code + LangSetting_AcronymMorphing] = selector.AcronymMorphing;
+                        _langOptions[langInfo.Code + LangSetting_NoApplySuggestions] = selector.NoApplySuggestions;
+                        _langOptions[langInfo.Code + LangSetting_NoExactHunspell] = selector.NoExactHunspell;
 
                         // The stack panel places it; Mono's auto-scroll leaves fill-docked
                         // children out of the scrollable height, top-docked ones not.
-                        x.Dock = DockStyle.Top;
+                        selector.Dock = DockStyle.Top;
 
-                        pnlLangOptionsContainer.Controls.Add(x);
+                        pnlLangOptionsContainer.Controls.Add(selector);
                     }
                 }
             }
@@ -2102,14 +2102,14 @@ namespace TME {
             txtFileLocation.Width = pnlTermbaseSelector.ClientSize.Width - LeftPadding - RightPadding - btnFileLocation.Width - btnFileLocation.Margin.Left - txtFileLocation.Margin.Right - txtFileLocation.Left;
             btnFileLocation.Location = new Point(pnlTermbaseSelector.ClientSize.Width - RightPadding - btnFileLocation.Width, lblFileLocation.Bottom + TopPadding + (maxHeight - btnFileLocation.Height) / 2);
 
-            List<Control> hd2 = new List<Control> { txtFileLocation, btnFileLocation };
-            Control c = ControlLayoutHelpers.GetBottomMostControl(hd2, true);
+            List<Control> fileRowControls = new List<Control> { txtFileLocation, btnFileLocation };
+            Control bottomMostControl = ControlLayoutHelpers.GetBottomMostControl(fileRowControls, true);
 
             // The column selector appears only for a memoQ Excel file and fills the space below
             // the file row.
             bool visible = SelectedTool == TermAppCatTool.MemoQ && SelectedFilePath != string.Empty && AppHelpers.IsExcelFile(SelectedFilePath, true);
             ctlExcelColumnSelector.Visible = visible;
-            ctlExcelColumnSelector.Location = new Point(LeftPadding, c.Bottom + PanelControlLargeVerticalSpacing);
+            ctlExcelColumnSelector.Location = new Point(LeftPadding, bottomMostControl.Bottom + PanelControlLargeVerticalSpacing);
             ctlExcelColumnSelector.Size = new Size(pnlTermbaseSelector.ClientSize.Width - LeftPadding - RightPadding, pnlTermbaseSelector.ClientSize.Height - BottomPadding - ctlExcelColumnSelector.Top);
         }
 
@@ -2168,12 +2168,12 @@ namespace TME {
                         btnOptionSplitTermsPreview.Location = new Point(cboOptionSplitTermsBy.Right + cboOptionSplitTermsBy.Margin.Right + btnOptionSplitTermsPreview.Margin.Left, cboOptionSplitTermsBy.Top + (cboOptionSplitTermsBy.Height - btnOptionSplitTermsPreview.Height) / 2);
                         btnOptionSplitTermsPreview.Visible = true;
 
-                        List<Control> ctlHider = new List<Control> { cboOptionSplitTermsBy, btnOptionSplitTermsPreview };
+                        List<Control> splitControls = new List<Control> { cboOptionSplitTermsBy, btnOptionSplitTermsPreview };
                         // The group grows to fit whichever of the box and the button reaches
                         // lower.
-                        Control hideControl = ControlLayoutHelpers.GetBottomMostControl(ctlHider, true);
+                        Control bottomMostControl = ControlLayoutHelpers.GetBottomMostControl(splitControls, true);
 
-                        ControlLayoutHelpers.ResizeContainerVerticallyToFitControl(grpOptionsGeneral, hideControl, BottomPadding);
+                        ControlLayoutHelpers.ResizeContainerVerticallyToFitControl(grpOptionsGeneral, bottomMostControl, BottomPadding);
 
                         grpOptionsLanguage.Location = new Point(LeftPadding, grpOptionsGeneral.Bottom + grpOptionsGeneral.Margin.Bottom + grpOptionsLanguage.Margin.Top);
 

@@ -48,11 +48,11 @@ namespace TME
             }
 
             // Open the connection to the database.
-            bool newConn = conn != null;
+            bool callerOwnsConnection = conn != null;
 
             try
             {
-                if (newConn)
+                if (callerOwnsConnection)
                 {
                     if (conn.State != ConnectionState.Open)
                     {
@@ -89,7 +89,7 @@ namespace TME
                     }
                 }
 
-                if (!newConn)
+                if (!callerOwnsConnection)
                 {
                     conn.Close();
                 }
@@ -100,7 +100,7 @@ namespace TME
             finally
             {
                 // Dispose the connection object if it was created in this function.
-                if (!newConn && conn != null)
+                if (!callerOwnsConnection && conn != null)
                 {
                     conn.Dispose();
                 }
@@ -129,11 +129,11 @@ namespace TME
 
             // As in HasMorphologyPatterns, true means the caller owns the connection and it is
             // left open.
-            bool newConn = conn != null;
+            bool callerOwnsConnection = conn != null;
 
             try
             {
-                if (newConn)
+                if (callerOwnsConnection)
                 {
                     if (conn.State != ConnectionState.Open)
                     {
@@ -150,7 +150,7 @@ namespace TME
 
                 savedMorphologies = FindAllValidPatterns(conn, term, appLangCode);
 
-                if (!newConn)
+                if (!callerOwnsConnection)
                 {
                     conn.Close();
                 }
@@ -160,7 +160,7 @@ namespace TME
             }
             finally
             {
-                if (!newConn && conn != null)
+                if (!callerOwnsConnection && conn != null)
                 {
                     conn.Dispose();
                 }
@@ -295,11 +295,11 @@ namespace TME
             bool result = false;
 
             // true means the connection was supplied by the caller. It is left open after saving.
-            bool newConn = conn != null;
+            bool callerOwnsConnection = conn != null;
 
             try
             {
-                if (newConn)
+                if (callerOwnsConnection)
                 {
                     if (conn.State != ConnectionState.Open)
                     {
@@ -378,7 +378,7 @@ namespace TME
                     }
                 }
 
-                if (!newConn)
+                if (!callerOwnsConnection)
                 {
                     conn.Close();
                 }
@@ -389,7 +389,7 @@ namespace TME
             finally
             {
                 // Dispose the connection object if it was created in this function.
-                if (!newConn && conn != null)
+                if (!callerOwnsConnection && conn != null)
                 {
                     conn.Dispose();
                 }

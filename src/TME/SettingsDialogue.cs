@@ -22,8 +22,7 @@ namespace TME
 	public class SettingsDialogue : Form
 	{
 		/// <summary>
-		/// These must match the order columns are added in InitializeUserAccountsGrid; several
-		/// methods also index cells 0, 1 and 2 directly.
+		/// These must match the order columns are added in InitializeUserAccountsGrid.
 		/// </summary>
 		private const int COL_USERNAME = 0;
 		private const int COL_USERPASS = 1;
@@ -366,9 +365,9 @@ namespace TME
 							continue;
 
 						iGRow row = ctlUserAccounts.Rows.Add();
-						row.Cells[0].Value = user.Name;
-						row.Cells[1].Value = user.Password;
-						row.Cells[2].Value = user.Token;
+						row.Cells[COL_USERNAME].Value = user.Name;
+						row.Cells[COL_USERPASS].Value = user.Password;
+						row.Cells[COL_USERTOKEN].Value = user.Token;
 
 						// Only the first primary user gets the check; later ones load unchecked,
 						// so the grid shows at most one primary.
@@ -396,9 +395,9 @@ namespace TME
 			if (row == null)
 				return false;
 
-			string userName = (row.Cells[0].Value == null) ? string.Empty : row.Cells[0].Value.ToString();
-			string userPassword = (row.Cells[1].Value == null) ? string.Empty : row.Cells[1].Value.ToString();
-			string userToken = (row.Cells[2].Value == null) ? string.Empty : row.Cells[2].Value.ToString();
+			string userName = (row.Cells[COL_USERNAME].Value == null) ? string.Empty : row.Cells[COL_USERNAME].Value.ToString();
+			string userPassword = (row.Cells[COL_USERPASS].Value == null) ? string.Empty : row.Cells[COL_USERPASS].Value.ToString();
+			string userToken = (row.Cells[COL_USERTOKEN].Value == null) ? string.Empty : row.Cells[COL_USERTOKEN].Value.ToString();
 
 			return (userName == string.Empty && userPassword == string.Empty && userToken == string.Empty);
 		}
@@ -472,7 +471,7 @@ namespace TME
 			// The last row is either the one just added or the reused empty one; editing starts in
 			// its name cell.
 			addedRow.Selected = true;
-			ctlUserAccounts.CurCell = addedRow.Cells[0];
+			ctlUserAccounts.CurCell = addedRow.Cells[COL_USERNAME];
 			ctlUserAccounts.RequestEditCurCell();
 		}
 
@@ -563,8 +562,8 @@ namespace TME
 
 					for (int i = 0; i < ctlUserAccounts.Rows.Count; i++) {
 						if (i != row) {
-							iGRow otheRow = ctlUserAccounts.Rows[i];
-							if (otheRow.Cells[COL_USERPRIMARY].Value != null && (bool)otheRow.Cells[COL_USERPRIMARY].Value) {
+							iGRow otherRow = ctlUserAccounts.Rows[i];
+							if (otherRow.Cells[COL_USERPRIMARY].Value != null && (bool)otherRow.Cells[COL_USERPRIMARY].Value) {
 								found = true;
 								break;
 							}
@@ -585,9 +584,9 @@ namespace TME
 
 					for (int i = 0; i < ctlUserAccounts.Rows.Count; i++) {
 						if (i != row) {
-							iGRow otheRow = ctlUserAccounts.Rows[i];
-							if (otheRow.Cells[COL_USERPRIMARY].Value != null && (bool)otheRow.Cells[COL_USERPRIMARY].Value) {
-								otheRow.Cells[COL_USERPRIMARY].Value = false;
+							iGRow otherRow = ctlUserAccounts.Rows[i];
+							if (otherRow.Cells[COL_USERPRIMARY].Value != null && (bool)otherRow.Cells[COL_USERPRIMARY].Value) {
+								otherRow.Cells[COL_USERPRIMARY].Value = false;
 							}
 						}
 					}

@@ -433,7 +433,7 @@ namespace TME
 
 			JaldeNia.CAT.FlatTermbases.FlatTbMatchingMode matchingMode = GetMatchingMode();
 			int start = ctlViewer.VariablePartStart;
-			int frozenPartLength = -1;
+			int variablePartLength = -1;
 			int frozenStart = ctlViewer.FrozenPartStart;
 			if (start >= 0)
 			{
@@ -441,7 +441,7 @@ namespace TME
 				// The variable part runs from start up to the frozen part, or up to the text end
 				// when there is none. A start at or past that end gives zero length. Example:
 				// "houses" with start 4 and no frozen part gives length 2.
-				frozenPartLength = start < end ? end - start : 0;
+				variablePartLength = start < end ? end - start : 0;
 			}
 
 			TermTextPart firstWord = result.Words[firstProcessableIndex].Parts[0];
@@ -452,9 +452,9 @@ namespace TME
 				// Exact and fuzzy modes carry no marker, so the viewer text goes in unchanged.
 				firstWord.Text = ctlViewer.Text;
 			}
-			else if (frozenPartLength == -1)
+			else if (variablePartLength == -1)
 				firstWord.Text = ctlViewer.Text;
-			else if (frozenPartLength == 0)
+			else if (variablePartLength == 0)
 			{
 				// An empty variable part gets no marker for Memsource. Other tools get "*" only in
 				// Custom mode, so "houses" with start 6 becomes "houses*".
@@ -572,15 +572,15 @@ namespace TME
 			this._ignoreControlEvents = false;
 
 			string txt;
-			int start, frozenPartLength, end, frozenStart;
+			int start, frozenStart, minFixed, maxPercent;
 			AppHelpers.GetMorphologyEditorInfo(term.Words[firstProcessableIndex].Parts[0].Text, matchingMode, this._tool,
-				true, out txt, out start, out frozenPartLength, out end, out frozenStart);
+				true, out txt, out start, out frozenStart, out minFixed, out maxPercent);
 
 			// Basic mode always has a variable part start, so -1 from the helper is replaced here.
 			if (this.ApplyBasicMatchingMode() && start == -1)
-				start = frozenPartLength == -1 ? txt.Length : frozenPartLength;
+				start = frozenStart == -1 ? txt.Length : frozenStart;
 
-			ctlViewer.SetTextParameters(txt, start, frozenPartLength, VariablePartLimit.Percentage, end, frozenStart);
+			ctlViewer.SetTextParameters(txt, start, frozenStart, VariablePartLimit.Percentage, minFixed, maxPercent);
 
 			// Text the viewer treats as constant and short cannot be edited, so all three inputs
 			// are disabled.

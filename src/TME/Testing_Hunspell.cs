@@ -239,9 +239,9 @@ namespace TME
 
 						// Cuts the line at the first space or tab, so morphological fields after
 						// the word/flags part are dropped before the entry is parsed.
-						int slashIx = line.IndexOfAny(delims);
-						if (slashIx >= 0)
-							line = line.Substring(0, slashIx);
+						int fieldEndIndex = line.IndexOfAny(delims);
+						if (fieldEndIndex >= 0)
+							line = line.Substring(0, fieldEndIndex);
 
 						if (uniqueWordChecker.Contains(line))
 							continue;
@@ -562,7 +562,7 @@ namespace TME
 			if (previousTask.IsFaulted)
 			{
 				// Flatten turns nested aggregate exceptions into one level before they are logged.
-				AggregateException ex = (previousTask.Exception as AggregateException).Flatten();
+				AggregateException ex = previousTask.Exception.Flatten();
 
 				LogWriter.Instance.WriteToLog(ex.ToString(), LogLevel.Error);
 				AppExceptionHandler.HandleException(ex);

@@ -387,8 +387,8 @@ namespace TME
                 // In percentage mode, at most this many characters of the text before the frozen
                 // tail (or of the whole text) may be variable, truncated. Example: 7 characters at
                 // 50% gives 3 variable characters, so the stem keeps 4.
-                int maxVariablePartPercentLength = (int)Math.Truncate(_maxVariablePartPercentLength * 0.01 * (frozenPartStart == -1 ? _text.Length : frozenPartStart));
-                result = (frozenPartStart == -1 ? _text.Length : frozenPartStart) - maxVariablePartPercentLength;
+                int maxVariableCharCount = (int)Math.Truncate(_maxVariablePartPercentLength * 0.01 * (frozenPartStart == -1 ? _text.Length : frozenPartStart));
+                result = (frozenPartStart == -1 ? _text.Length : frozenPartStart) - maxVariableCharCount;
                 // The stem never gets shorter than two characters, even at 100%.
                 if (result < 2)
                 {

@@ -245,16 +245,14 @@ namespace TME
         // read data and analyze
         public bool LoadExcelFile(string filePath, string sheetName)
         {
-            bool result = this.LoadData(filePath, sheetName);
-            return result;
+            return this.LoadData(filePath, sheetName);
         }
 
         // a proxy for the wide method for backward compatibility
         public bool LoadExcelFile(string filePath)
         {
             // An empty sheet name is passed through, while null is rejected in LoadData.
-            bool result = this.LoadExcelFile(filePath, string.Empty);
-            return result;
+            return this.LoadExcelFile(filePath, string.Empty);
         }
 
         public void Clear()
