@@ -496,7 +496,7 @@ namespace JaldeNia.CAT.MemoQ
             // these are in the right order
             List<string> columnNames = new List<string>();
 
-            // Entry_# is optional on import in term base with one language (1767549)
+            // Entry_# is optional on import in term base with one language
             columnNames.Add("Entry_ID");
 
             //
