@@ -591,16 +591,16 @@ namespace JaldeNia.CAT.Memsource
             }
 
             // Header fields
-            int tamp = 0;
+            int colIndex = 0;
             object[] cellValues = new object[colCount];
 
             // Concept columns (not affected by number of languages)
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptId) == OptionalOriginalColumn.ConceptId) || (!writeOriginalColumnsOnly && includeConceptIdColumn)) cellValues[tamp++] = "CID";
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptDomain) == OptionalOriginalColumn.ConceptDomain) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexDomain])) cellValues[tamp++] = FieldConceptDomain;
-            if (writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptSubdomain) == OptionalOriginalColumn.ConceptSubdomain || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexSubdomain])) cellValues[tamp++] = FieldConceptSubdomain;
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptUrl) == OptionalOriginalColumn.ConceptUrl) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexUrl])) cellValues[tamp++] = FieldConceptUrl;
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptDefinition) == OptionalOriginalColumn.ConceptDefinition) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexDefinition])) cellValues[tamp++] = FieldConceptDefinition;
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptNote) == OptionalOriginalColumn.ConceptNote) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexNote])) cellValues[tamp++] = FieldConceptNote;
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptId) == OptionalOriginalColumn.ConceptId) || (!writeOriginalColumnsOnly && includeConceptIdColumn)) cellValues[colIndex++] = "CID";
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptDomain) == OptionalOriginalColumn.ConceptDomain) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexDomain])) cellValues[colIndex++] = FieldConceptDomain;
+            if (writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptSubdomain) == OptionalOriginalColumn.ConceptSubdomain || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexSubdomain])) cellValues[colIndex++] = FieldConceptSubdomain;
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptUrl) == OptionalOriginalColumn.ConceptUrl) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexUrl])) cellValues[colIndex++] = FieldConceptUrl;
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptDefinition) == OptionalOriginalColumn.ConceptDefinition) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexDefinition])) cellValues[colIndex++] = FieldConceptDefinition;
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptNote) == OptionalOriginalColumn.ConceptNote) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexNote])) cellValues[colIndex++] = FieldConceptNote;
 
             foreach (KeyValuePair<string, CAT.FlatTermbases.FlatTbLanguageColumnSet> langKvp in _languages)
             {
@@ -613,76 +613,76 @@ namespace JaldeNia.CAT.Memsource
                 {
                     for (int idx = 0; idx < includedExtraTermColumns[langLevelIdx].Length; idx++)
                     {
-                        if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.TermId) == OptionalOriginalColumn.TermId) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][0]))
+                        if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.TermId) == OptionalOriginalColumn.TermId) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexTid]))
                         {
                             // In original-columns mode every term slot gets the same set of
                             // columns, taken from flags that cover the whole sheet.
-                            cellValues[tamp++] = "TID";
+                            cellValues[colIndex++] = "TID";
                         }
-                        cellValues[tamp++] = langInfo.Code;
-                        if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Status) == OptionalOriginalColumn.Status) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][1]))
+                        cellValues[colIndex++] = langInfo.Code;
+                        if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Status) == OptionalOriginalColumn.Status) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexStatus]))
                         {
-                            cellValues[tamp++] = FieldStatus;
+                            cellValues[colIndex++] = FieldStatus;
                         }
                         // In basic mode forbidden, preferred and case are always written, whatever
                         // the data.
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Forbidden) == OptionalOriginalColumn.Forbidden) || (!writeOriginalColumnsOnly))
                         {
-                            cellValues[tamp++] = FieldForbidden;
+                            cellValues[colIndex++] = FieldForbidden;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Preferred) == OptionalOriginalColumn.Preferred) || (!writeOriginalColumnsOnly))
                         {
-                            cellValues[tamp++] = FieldPreferred;
+                            cellValues[colIndex++] = FieldPreferred;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Case) == OptionalOriginalColumn.Case) || (!writeOriginalColumnsOnly))
                         {
-                            cellValues[tamp++] = FieldCase;
+                            cellValues[colIndex++] = FieldCase;
                         }
                         // Exact is written for every term slot in both modes.
-                        cellValues[tamp++] = FieldExact;
+                        cellValues[colIndex++] = FieldExact;
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Usage) == OptionalOriginalColumn.Usage) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexUsage]))
                         {
-                            cellValues[tamp++] = FieldUsage;
+                            cellValues[colIndex++] = FieldUsage;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.POS) == OptionalOriginalColumn.POS) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexPartOfSpeech]))
                         {
-                            cellValues[tamp++] = "POS";
+                            cellValues[colIndex++] = "POS";
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Gender) == OptionalOriginalColumn.Gender) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexGender]))
                         {
-                            cellValues[tamp++] = FieldGender;
+                            cellValues[colIndex++] = FieldGender;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Number) == OptionalOriginalColumn.Number) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexNumber]))
                         {
-                            cellValues[tamp++] = FieldNumber;
+                            cellValues[colIndex++] = FieldNumber;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Note) == OptionalOriginalColumn.Note) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexNote]))
                         {
-                            cellValues[tamp++] = FieldNote;
+                            cellValues[colIndex++] = FieldNote;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ShortTranslation) == OptionalOriginalColumn.ShortTranslation) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexShortTranslation]))
                         {
-                            cellValues[tamp++] = FieldShortTranslation;
+                            cellValues[colIndex++] = FieldShortTranslation;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.TermType) == OptionalOriginalColumn.TermType) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexTermType]))
                         {
-                            cellValues[tamp++] = FieldTermType;
+                            cellValues[colIndex++] = FieldTermType;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.CreatedBy) == OptionalOriginalColumn.CreatedBy) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexCreatedBy]))
                         {
-                            cellValues[tamp++] = FieldCreatedBy;
+                            cellValues[colIndex++] = FieldCreatedBy;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.CreatedAt) == OptionalOriginalColumn.CreatedAt) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexCreationDate]))
                         {
-                            cellValues[tamp++] = FieldCreatedAt;
+                            cellValues[colIndex++] = FieldCreatedAt;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ModifiedBy) == OptionalOriginalColumn.ModifiedBy) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexModifiedBy]))
                         {
-                            cellValues[tamp++] = FieldModifiedBy;
+                            cellValues[colIndex++] = FieldModifiedBy;
                         }
                         if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ModifiedAt) == OptionalOriginalColumn.ModifiedAt) || (!writeOriginalColumnsOnly && includedExtraTermColumns[langLevelIdx][idx][ExtraTermColArrayIndexModificationDate]))
                         {
-                            cellValues[tamp++] = FieldModifiedAt;
+                            cellValues[colIndex++] = FieldModifiedAt;
                         }
 
 
@@ -702,19 +702,19 @@ namespace JaldeNia.CAT.Memsource
             // Entry fields
             if (entry == null) throw new ArgumentNullException("entry");
 
-            int tamp = 0;
+            int colIndex = 0;
             // Language levels are addressed by the index from _languageIndexCache, in the order of
             // _languages.
             int termLevelsCount = _languageIndexCache.Count;
             object[] cellValues = new object[colCount];
 
             // Concept columns (not affected by number of languages)
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptId) == OptionalOriginalColumn.ConceptId) || (!writeOriginalColumnsOnly && includeConceptIdColumn)) cellValues[tamp++] = entry.Id;
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptDomain) == OptionalOriginalColumn.ConceptDomain) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexDomain])) cellValues[tamp++] = entry.Domain;
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptSubdomain) == OptionalOriginalColumn.ConceptSubdomain) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexSubdomain])) cellValues[tamp++] = entry.Subject;
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptUrl) == OptionalOriginalColumn.ConceptUrl) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexUrl])) cellValues[tamp++] = entry.Url;
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptDefinition) == OptionalOriginalColumn.ConceptDefinition) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexDefinition])) cellValues[tamp++] = entry.Definition;
-            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptNote) == OptionalOriginalColumn.ConceptNote) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexNote])) cellValues[tamp++] = entry.Note;
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptId) == OptionalOriginalColumn.ConceptId) || (!writeOriginalColumnsOnly && includeConceptIdColumn)) cellValues[colIndex++] = entry.Id;
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptDomain) == OptionalOriginalColumn.ConceptDomain) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexDomain])) cellValues[colIndex++] = entry.Domain;
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptSubdomain) == OptionalOriginalColumn.ConceptSubdomain) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexSubdomain])) cellValues[colIndex++] = entry.Subject;
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptUrl) == OptionalOriginalColumn.ConceptUrl) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexUrl])) cellValues[colIndex++] = entry.Url;
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptDefinition) == OptionalOriginalColumn.ConceptDefinition) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexDefinition])) cellValues[colIndex++] = entry.Definition;
+            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ConceptNote) == OptionalOriginalColumn.ConceptNote) || (!writeOriginalColumnsOnly && includedExtraConceptColumns[ExtraConceptColArrayIndexNote])) cellValues[colIndex++] = entry.Note;
 
           
 
@@ -730,80 +730,80 @@ namespace JaldeNia.CAT.Memsource
                         // Blank or whitespace-only terms are skipped entirely, including their
                         // metadata cells: those cells are left empty, so the later cells stay
                         // under their own headers.
-                        int termFirstCell = tamp;
+                        int termFirstCell = colIndex;
                         {
-                            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.TermId) == OptionalOriginalColumn.TermId) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][0]))
+                            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.TermId) == OptionalOriginalColumn.TermId) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexTid]))
                             {
-                                cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Id);
+                                cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Id);
                             }
-                            cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Text);
-                            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Status) == OptionalOriginalColumn.Status) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][1]))
+                            cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Text);
+                            if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Status) == OptionalOriginalColumn.Status) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexStatus]))
                             {
-                                cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Status);
+                                cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Status);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Forbidden) == OptionalOriginalColumn.Forbidden) || (!writeOriginalColumnsOnly))
                             {
-                                cellValues[tamp++] = term.Forbidden;
+                                cellValues[colIndex++] = term.Forbidden;
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Preferred) == OptionalOriginalColumn.Preferred) || (!writeOriginalColumnsOnly))
                             {
-                                cellValues[tamp++] = term.Preferred;
+                                cellValues[colIndex++] = term.Preferred;
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Case) == OptionalOriginalColumn.Case) || (!writeOriginalColumnsOnly))
                             {
-                                cellValues[tamp++] = (term.CaseSensitivity == CAT.FlatTermbases.FlatTbCaseSensitivity.Sensitive);
+                                cellValues[colIndex++] = (term.CaseSensitivity == CAT.FlatTermbases.FlatTbCaseSensitivity.Sensitive);
                             }
                             // The Exact cell is true only for no-prefix matching. Full and
                             // half-prefix matching are both written as false.
-                            cellValues[tamp++] = (term.MatchingMode == CAT.FlatTermbases.FlatTbMatchingMode.NoPrefix);
+                            cellValues[colIndex++] = (term.MatchingMode == CAT.FlatTermbases.FlatTbMatchingMode.NoPrefix);
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Usage) == OptionalOriginalColumn.Usage) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexUsage]))
                             {
-                                cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Example);
+                                cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Example);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.POS) == OptionalOriginalColumn.POS) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexPartOfSpeech]))
                             {
-                                cellValues[tamp++] = GetPartOfSpeechCellValue(term.PartOfSpeech);
+                                cellValues[colIndex++] = GetPartOfSpeechCellValue(term.PartOfSpeech);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Gender) == OptionalOriginalColumn.Gender) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexGender]))
                             {
-                                cellValues[tamp++] = GetGenderCellValue(term.Gender);
+                                cellValues[colIndex++] = GetGenderCellValue(term.Gender);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Number) == OptionalOriginalColumn.Number) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexNumber]))
                             {
-                                cellValues[tamp++] = GetNumberCellValue(term.Number);
+                                cellValues[colIndex++] = GetNumberCellValue(term.Number);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.Note) == OptionalOriginalColumn.Note) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexNote]))
                             {
-                                cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Note);
+                                cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Note);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ShortTranslation) == OptionalOriginalColumn.ShortTranslation) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexShortTranslation]))
                             {
-                                cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.ShortTranslation);
+                                cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.ShortTranslation);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.TermType) == OptionalOriginalColumn.TermType) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexTermType]))
                             {
-                                cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Type);
+                                cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.Type);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.CreatedBy) == OptionalOriginalColumn.CreatedBy) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexCreatedBy]))
                             {
-                                cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.CreatedBy);
+                                cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.CreatedBy);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.CreatedAt) == OptionalOriginalColumn.CreatedAt) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexCreationDate]))
                             {
-                                cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.CreationDate);
+                                cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.CreationDate);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ModifiedBy) == OptionalOriginalColumn.ModifiedBy) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexModifiedBy]))
                             {
-                                cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.ModifiedBy);
+                                cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.ModifiedBy);
                             }
                             if ((writeOriginalColumnsOnly && (_originalColumns & OptionalOriginalColumn.ModifiedAt) == OptionalOriginalColumn.ModifiedAt) || (!writeOriginalColumnsOnly && includedExtraTermColumns[k][i][ExtraTermColArrayIndexModificationDate]))
                             {
-                                cellValues[tamp++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.ModificationDate);
+                                cellValues[colIndex++] = ExcelLib.ExcelHelpers.GetValidCellValue(term.ModificationDate);
                             }
                         }
                         if (string.IsNullOrWhiteSpace(term.Text))
                         {
-                            Array.Clear(cellValues, termFirstCell, tamp - termFirstCell);
+                            Array.Clear(cellValues, termFirstCell, colIndex - termFirstCell);
                         }
                     }
                 }
