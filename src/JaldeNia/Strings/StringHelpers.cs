@@ -428,7 +428,7 @@ namespace JaldeNia.Strings
 				{
 					array[index] = '·'; // \u00B7 - Middle Dot
 				}
-				else if (array[index] == '\u00A0') // non-breaking space
+				else if (array[index] == NonBreakingSpace) // non-breaking space
 				{
 					array[index] = '°';
 				}
@@ -923,10 +923,10 @@ namespace JaldeNia.Strings
 				return word;
 			}
 
-			WordCase wordCase2 = GetWordCase(word);
+			WordCase currentWordCase = GetWordCase(word);
 			if (wordCase == WordCase.LowerCase)
 			{
-				if ((wordCase2 == WordCase.LowerCase) || (wordCase2 == WordCase.None))
+				if ((currentWordCase == WordCase.LowerCase) || (currentWordCase == WordCase.None))
 				{
 					return word;
 				}
@@ -935,7 +935,7 @@ namespace JaldeNia.Strings
 			}
 			else if (wordCase == WordCase.UpperCase)
 			{
-				if ((wordCase2 == WordCase.UpperCase) || (wordCase2 == WordCase.None))
+				if ((currentWordCase == WordCase.UpperCase) || (currentWordCase == WordCase.None))
 				{
 					return word;
 				}
@@ -944,7 +944,7 @@ namespace JaldeNia.Strings
 			}
 			else if (wordCase == WordCase.ProperCase)
 			{
-				if ((wordCase2 == WordCase.ProperCase) || (wordCase2 == WordCase.None))
+				if ((currentWordCase == WordCase.ProperCase) || (currentWordCase == WordCase.None))
 				{
 					return word;
 				}
@@ -953,7 +953,7 @@ namespace JaldeNia.Strings
 			}
 			else if (wordCase == WordCase.SentenceCase)
 			{
-				if ((wordCase2 == WordCase.SentenceCase) || (wordCase2 == WordCase.None))
+				if ((currentWordCase == WordCase.SentenceCase) || (currentWordCase == WordCase.None))
 				{
 					return word;
 				}
@@ -1140,7 +1140,7 @@ namespace JaldeNia.Strings
 				return input;
 
 			var result = new StringBuilder(input.Length * count);
-			for (int count2 = 0; count2 < count; count2++)
+			for (int i = 0; i < count; i++)
 			{
 				result.Append(input);
 			}
@@ -1148,9 +1148,9 @@ namespace JaldeNia.Strings
 			return result.ToString();
 		}
 
-		public static int CountChar(string version, char c)
+		public static int CountChar(string text, char c)
 		{
-			if (string.IsNullOrEmpty(version))
+			if (string.IsNullOrEmpty(text))
 			{
 				return 0;
 			}
@@ -1158,7 +1158,7 @@ namespace JaldeNia.Strings
 			int count = 0;
 			// Each search starts one char past the last hit, so every occurrence is counted. For
 			// example 'a' in "aaa" gives 3.
-			for (int index = version.IndexOf(c, 0); index >= 0; index = version.IndexOf(c, index + 1))
+			for (int index = text.IndexOf(c, 0); index >= 0; index = text.IndexOf(c, index + 1))
 			{
 				count++;
 			}

@@ -434,77 +434,77 @@ namespace JaldeNia.CAT.FlatTermbases
             StringBuilder sb = new StringBuilder();
             // Tracks whether a field has already been written, so that ", " goes between fields
             // but never in front of the first one.
-            Boolean bF = false;
+            Boolean needsSeparator = false;
             if (this.Id != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("Id='{0}'", this.Id));
             }
             if (this.Project != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("Project='{0}'", this.Project));
             }
             if (this.Client != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("Client='{0}'", this.Client));
             }
             if (this.Domain != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("Domain='{0}'", this.Domain));
             }
             if (this.Subject != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("Subject='{0}'", this.Subject));
             }
             if (this.CreationDate != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("CreationDate='{0}'", this.CreationDate));
             }
             if (this.CreatedBy != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("CreatedBy='{0}'", this.CreatedBy));
             }
             if (this.ModificationDate != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("ModificationDate='{0}'", this.ModificationDate));
             }
             if (this.ModifiedBy != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("ModifiedBy='{0}'", this.ModifiedBy));
             }
             if (this.Note != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("Note='{0}'", this.Note));
             }
             if (this.Image != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("Image='{0}'", this.Image));
             }
             if (this.ImageCaption != null)
             {
-                if (bF) sb.Append(", ");
-                else bF = true;
+                if (needsSeparator) sb.Append(", ");
+                else needsSeparator = true;
                 sb.Append(String.Format("ImageCaption='{0}'", this.ImageCaption));
             }
             // The metadata line always ends with a line break, even when no field was written, so

@@ -641,16 +641,16 @@ namespace JaldeNia.CAT.FlatTermbases
 
                 for (var i2 = 0; i2 < langCountInSet; i2++)
                 {
-                    var indCollEntry = entry.GetLanguageLevel(i2);
-                    if (indCollEntry != null)
+                    var languageLevel = entry.GetLanguageLevel(i2);
+                    if (languageLevel != null)
                     {
-                        var ind = default(int);
-                        if (colCounts.TryGetValue(langKeys[i2], out ind))
+                        var maxTermCount = default(int);
+                        if (colCounts.TryGetValue(langKeys[i2], out maxTermCount))
                         {
-                            var termCnt = indCollEntry.TermAlternatives.Count;
+                            var termCnt = languageLevel.TermAlternatives.Count;
                             // colCounts keeps, per language, the largest number of alternatives
                             // found in any entry.
-                            if (ind < termCnt)
+                            if (maxTermCount < termCnt)
                                 colCounts[langKeys[i2]] = termCnt;
                         }
                     }
@@ -661,12 +661,12 @@ namespace JaldeNia.CAT.FlatTermbases
             extraTermColCounts = new Dictionary<string, int>(StringComparer.InvariantCultureIgnoreCase);
             foreach (var kv in termColumnCounts)
             {
-                var ind = default(int);
+                var maxTermCount = default(int);
                 var extraColCount = 0;
-                if (colCounts.TryGetValue(kv.Key, out ind))
-                    if (ind > kv.Value)
+                if (colCounts.TryGetValue(kv.Key, out maxTermCount))
+                    if (maxTermCount > kv.Value)
                         // We have more terms in the entry than in the current term set.
-                        extraColCount = ind - kv.Value;
+                        extraColCount = maxTermCount - kv.Value;
 
                 extraTermColCounts.Add(kv.Key, extraColCount);
                 totalColumnCount += extraColCount;
@@ -681,12 +681,12 @@ namespace JaldeNia.CAT.FlatTermbases
         private Dictionary<int, string> CreateColumnIndexToColumnLanguageDictionary()
         {
             var ret = new Dictionary<int, string>();
-            foreach (var kvp in _columnLanguageMappings)
+            foreach (var mapping in _columnLanguageMappings)
             {
                 // Mappings with no language code are ignored. When a column is mapped twice, the
                 // first mapping wins.
-                if (!string.IsNullOrEmpty(kvp.LanguageCode) && !ret.ContainsKey(kvp.ColumnIndex))
-                    ret.Add(kvp.ColumnIndex, kvp.LanguageCode);
+                if (!string.IsNullOrEmpty(mapping.LanguageCode) && !ret.ContainsKey(mapping.ColumnIndex))
+                    ret.Add(mapping.ColumnIndex, mapping.LanguageCode);
             }
 
             return ret;
@@ -704,14 +704,14 @@ namespace JaldeNia.CAT.FlatTermbases
             if (_columnLanguageMappings.Count == 0)
                 return false;
 
-            foreach (var kvp in _columnLanguageMappings)
+            foreach (var mapping in _columnLanguageMappings)
             {
                 var matchFound = false;
                 // Mappings are matched against the sheet column index, not ArrayIndex. A mapping
                 // to a column outside the loaded range fails the whole load.
                 for (var c = 0; c < data.Columns.Count; c++)
                 {
-                    if (data.Columns[c].Index == kvp.ColumnIndex)
+                    if (data.Columns[c].Index == mapping.ColumnIndex)
                     {
                         matchFound = true;
                         break;

@@ -761,8 +761,8 @@ namespace JaldeNia.CAT.MemoQ
             term.Forbidden = false;
 
             // split by semicolon an examine each
-            string[] path = csvFieldValue.Split(';');
-            foreach (string frag in path)
+            string[] attributes = csvFieldValue.Split(';');
+            foreach (string frag in attributes)
             {
                 // 2020.09.11: The "strcmp" native function used by memoQ (for .csv files) ignores
                 // whitespace at the start and end of strings that are compared. This means, for example,
@@ -1423,7 +1423,7 @@ namespace JaldeNia.CAT.MemoQ
         /// </summary>
         private static string GetMemoqCsvSeparator(string filePath)
         {
-            int h = 0;
+            int bestCount = 0;
             string separator = string.Empty;
             using (TextReader sr = File.OpenText(filePath))
             {
@@ -1434,21 +1434,21 @@ namespace JaldeNia.CAT.MemoQ
                     for (int p = 0; p < prospects.Length; p++)
                     {
                         int i = 0;
-                        int j = 0;
+                        int hitCount = 0;
                         // Occurrences are counted without overlap: the search restarts just after
                         // each hit. For single-character candidates this is a plain character
                         // count.
                         while ((i = line.IndexOf(prospects[p],
                                                  i, StringComparison.InvariantCulture)) >= 0)
                         {
-                            j++;
+                            hitCount++;
                             i += prospects[p].Length;
                         }
                         // The comparison is strict so that a later candidate must beat the earlier
                         // one. With three commas and three tabs, "," is kept.
-                        if (j > h)
+                        if (hitCount > bestCount)
                         {
-                            h = j;
+                            bestCount = hitCount;
                             separator = prospects[p];
                         }
                     }

@@ -548,7 +548,7 @@ namespace JaldeNia.CAT.Memsource
         {
             if (data.Rows.Count > 0)
             {
-                HashSet<string> tmp = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                HashSet<string> languageCodes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 ExcelRow headerRow = data.Rows[0];
                 for (int i = 0; i < headerRow.CellValues.Length; i++)
                 {
@@ -562,15 +562,15 @@ namespace JaldeNia.CAT.Memsource
                             if (langInfo != null)
                             {
                                 // It is a language code
-                                if (!tmp.Contains(cellText))
+                                if (!languageCodes.Contains(cellText))
                                 {
-                                    tmp.Add(cellText);
+                                    languageCodes.Add(cellText);
                                 }
                             }
                         }
                     }
                 }
-                return tmp.ToList();
+                return languageCodes.ToList();
             }
 
             return new List<string>();
@@ -1128,7 +1128,7 @@ namespace JaldeNia.CAT.Memsource
                     CAT.FlatTermbases.FlatTbEntryLanguageLevel langLevel = entry.GetLanguageLevel(langLevelIdx);
                     if (langLevel != null)
                     {
-                        foreach (CAT.FlatTermbases.FlatTbTermColumnSet termCol in langKvp.Value.TermColumnSets)
+                        foreach (CAT.FlatTermbases.FlatTbTermColumnSet termColumnSet in langKvp.Value.TermColumnSets)
                         {
                             // Create new term
                             CAT.FlatTermbases.FlatTbTerm term = new CAT.FlatTermbases.FlatTbTerm();
@@ -1139,7 +1139,7 @@ namespace JaldeNia.CAT.Memsource
                             term.MatchingMode = CAT.FlatTermbases.FlatTbMatchingMode.HalfPrefix;
 
                             // Get term attributes
-                            foreach (CAT.FlatTermbases.FlatTbTermColumn column in termCol.TermColumns)
+                            foreach (CAT.FlatTermbases.FlatTbTermColumn column in termColumnSet.TermColumns)
                             {
                                 // A row shorter than the header gives an empty string for missing
                                 // term cells, not null, so the text reads as empty and the flag
@@ -1281,7 +1281,7 @@ namespace JaldeNia.CAT.Memsource
 
             for (int langIndex = 0; langIndex < includedExtraTermColumns.Length; langIndex++)
             {
-                for (int levelIdx = 0; levelIdx < includedExtraTermColumns[langIndex].Length; levelIdx++)
+                for (int termIdx = 0; termIdx < includedExtraTermColumns[langIndex].Length; termIdx++)
                 {
 
                     // Two columns per term slot are always written, the language text and Exact;
