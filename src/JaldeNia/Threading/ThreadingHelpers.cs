@@ -13,13 +13,13 @@ namespace JaldeNia.Threading
 			while (true)
 			{
 				int environmentTickCount = System.Environment.TickCount;
-				int num = environmentTickCount - startMillisecondCount;
+				int elapsed = environmentTickCount - startMillisecondCount;
 				// A negative difference is taken as TickCount having wrapped past int.MaxValue.
-				if (num < 0)
+				if (elapsed < 0)
 				{
-					num = int.MaxValue - startMillisecondCount + (environmentTickCount - -2147483648);
+					elapsed = int.MaxValue - startMillisecondCount + (environmentTickCount - int.MinValue);
 				}
-				if (num >= waitForMilliseconds)
+				if (elapsed >= waitForMilliseconds)
 				{
 					break;
 				}
