@@ -376,9 +376,9 @@ namespace TermInflectionApp
             // StringBuilder grows past it if needed.
             var sb = new StringBuilder(capacity: numberOfLines * approximateCellTextLength);
 
-            foreach (var logLines in _loggingQueue)
+            foreach (var loggedMessage in _loggingQueue)
             {
-                sb.AppendLine(logLines.Text);
+                sb.AppendLine(loggedMessage.Text);
             }
 
             return sb.ToString();

@@ -248,11 +248,11 @@ namespace TermInflectionApp
 
             cboEngine.Items.Clear();
 
-            bool morphLangCode = LanguageOptions.IsMorpherLanguage(_langCode);
+            bool isMorpherLanguage = LanguageOptions.IsMorpherLanguage(_langCode);
             LanguageOptions.IsMorpherLanguageDefault(_langCode);
             bool hasMorphRules = AppHelpers.IsMorphologyEnabledLanguageCode(_langCode);
 
-            if (morphLangCode && hasMorphRules)
+            if (isMorpherLanguage && hasMorphRules)
             {
                 cboEngine.Items.Add(new ListItem("Morpher", (int)MorphologyEngine.Morpher));
             }
@@ -260,7 +260,7 @@ namespace TermInflectionApp
             {
                 cboEngine.Items.Add(new ListItem("Hunspell", (int)MorphologyEngine.Hunspell));
             }
-            if (morphLangCode && hasMorphRules)
+            if (isMorpherLanguage && hasMorphRules)
             {
                 // The combined entry stores both engine flags OR-ed into one value.
                 cboEngine.Items.Add(new ListItem("Morpher + Hunspell", (int)MorphologyEngine.Morpher | (int)MorphologyEngine.Hunspell));

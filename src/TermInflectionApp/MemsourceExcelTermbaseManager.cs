@@ -301,14 +301,14 @@ namespace TermInflectionApp
                 return;
             }
 
-            var memoqLanguageProvider = new MemsourceBasicLanguageInfoProvider(new TermAppLanguageInfoProvider());
+            var memsourceLanguageProvider = new MemsourceBasicLanguageInfoProvider(new TermAppLanguageInfoProvider());
             _termAppLanguageCodeLookupTable = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             foreach (var lang in _languages)
             {
-                var memoqLang = memoqLanguageProvider.GetInfo(lang);
-                if (memoqLang != null)
+                var memsourceLang = memsourceLanguageProvider.GetInfo(lang);
+                if (memsourceLang != null)
                 {
-                    _termAppLanguageCodeLookupTable[lang] = memoqLang.Code;
+                    _termAppLanguageCodeLookupTable[lang] = memsourceLang.Code;
                 }
             }
         }

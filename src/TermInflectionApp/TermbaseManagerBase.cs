@@ -377,10 +377,10 @@ namespace TermInflectionApp
         {
             // With resume, processing restarts right after the last completed term.
             // _lastTermInfoIndex starts at -1, so a resume before any run begins at 0.
-            int lastTermIndex = resume ? _lastTermInfoIndex + 1 : 0;
+            int firstTermIndex = resume ? _lastTermInfoIndex + 1 : 0;
 
             // Nothing left to process counts as success, including an empty termbase.
-            if (_termInfos == null || lastTermIndex >= _termInfos.Count)
+            if (_termInfos == null || firstTermIndex >= _termInfos.Count)
             {
                 return LoadMorphologySuggestionsResult.Success;
             }
@@ -418,7 +418,7 @@ namespace TermInflectionApp
                 this.InitializeMorphologyEngines();
                 int totalTerms = _termInfos.Count;
 
-                for (var i = lastTermIndex; i < _termInfos.Count; i++)
+                for (var i = firstTermIndex; i < _termInfos.Count; i++)
                 {
                     ct.ThrowIfCancellationRequested();
 
@@ -543,7 +543,7 @@ namespace TermInflectionApp
                     }
 
                     // Use the highest matching mode possible from the morphology results
-                    int morpherMatchingModeKey = -1, hunspellMatchingModeKey = -1, termBaseMatchingModeKey = -1, termBaseFuzzyMatchingModeKey = -1, acronymsMatchingModeKey = -1;
+                    int morpherSuggestionIndex = -1, hunspellSuggestionIndex = -1, databaseSuggestionIndex = -1, databaseFuzzySuggestionIndex = -1, acronymSuggestionIndex = -1;
                     // If a source appears more than once, its last suggestion is the one used for
                     // the choice below. Every suggestion is still passed to SetSuggestion.
                     for (var k = 0; k < termSuggestions.Count; k++)
@@ -553,23 +553,23 @@ namespace TermInflectionApp
 
                         if (suggestion.Source == TermAppSuggestionSource.Hunspell)
                         {
-                            hunspellMatchingModeKey = k;
+                            hunspellSuggestionIndex = k;
                         }
                         else if (suggestion.Source == TermAppSuggestionSource.Morpher)
                         {
-                            morpherMatchingModeKey = k;
+                            morpherSuggestionIndex = k;
                         }
                         else if (suggestion.Source == TermAppSuggestionSource.Database)
                         {
-                            termBaseMatchingModeKey = k;
+                            databaseSuggestionIndex = k;
                         }
                         else if (suggestion.Source == TermAppSuggestionSource.DatabaseFuzzy)
                         {
-                            termBaseFuzzyMatchingModeKey = k;
+                            databaseFuzzySuggestionIndex = k;
                         }
                         else if (suggestion.Source == TermAppSuggestionSource.Acronym)
                         {
-                            acronymsMatchingModeKey = k;
+                            acronymSuggestionIndex = k;
                         }
                     }
 
@@ -592,41 +592,41 @@ namespace TermInflectionApp
                         // NoApplySuggestions is set, Morpher.ru, Hunspell and acronym rules. Saved
                         // patterns apply even with NoApplySuggestions. An acronym suggestion
                         // exists only when no other source produced one.
-                        if (termBaseMatchingModeKey >= 0)
+                        if (databaseSuggestionIndex >= 0)
                         {
                             // If we found a match in the database created by the user, always use it
-                            info.NewTerm = termSuggestions[termBaseMatchingModeKey].Pattern;
-                            info.NewMatchingMode = termSuggestions[termBaseMatchingModeKey].MatchingMode;
+                            info.NewTerm = termSuggestions[databaseSuggestionIndex].Pattern;
+                            info.NewMatchingMode = termSuggestions[databaseSuggestionIndex].MatchingMode;
                             info.NewTermSource = TermAppSuggestionSource.Database;
                         }
-                        else if (termBaseFuzzyMatchingModeKey >= 0)
+                        else if (databaseFuzzySuggestionIndex >= 0)
                         {
                             // If we found a match in the database created by the user (fuzzy prefix), always use it
-                            info.NewTerm = termSuggestions[termBaseFuzzyMatchingModeKey].Pattern;
-                            info.NewMatchingMode = termSuggestions[termBaseFuzzyMatchingModeKey].MatchingMode;
+                            info.NewTerm = termSuggestions[databaseFuzzySuggestionIndex].Pattern;
+                            info.NewMatchingMode = termSuggestions[databaseFuzzySuggestionIndex].MatchingMode;
                             info.NewTermSource = TermAppSuggestionSource.DatabaseFuzzy;
                         }
                         else if (!langEngineOptions.NoApplySuggestions)
                         {
-                            if (morpherMatchingModeKey >= 0)
+                            if (morpherSuggestionIndex >= 0)
                             {
                                 // Modify the term by applying Morpher.ru pattern
-                                info.NewTerm = termSuggestions[morpherMatchingModeKey].Pattern;
-                                info.NewMatchingMode = termSuggestions[morpherMatchingModeKey].MatchingMode;
+                                info.NewTerm = termSuggestions[morpherSuggestionIndex].Pattern;
+                                info.NewMatchingMode = termSuggestions[morpherSuggestionIndex].MatchingMode;
                                 info.NewTermSource = TermAppSuggestionSource.Morpher;
                             }
-                            else if (hunspellMatchingModeKey >= 0)
+                            else if (hunspellSuggestionIndex >= 0)
                             {
                                 // Modify the term by applying Hunspell pattern
-                                info.NewTerm = termSuggestions[hunspellMatchingModeKey].Pattern;
-                                info.NewMatchingMode = termSuggestions[hunspellMatchingModeKey].MatchingMode;
+                                info.NewTerm = termSuggestions[hunspellSuggestionIndex].Pattern;
+                                info.NewMatchingMode = termSuggestions[hunspellSuggestionIndex].MatchingMode;
                                 info.NewTermSource = TermAppSuggestionSource.Hunspell;
                             }
-                            else if (acronymsMatchingModeKey >= 0)
+                            else if (acronymSuggestionIndex >= 0)
                             {
                                 // At least one acronym found
-                                info.NewTerm = termSuggestions[acronymsMatchingModeKey].Pattern;
-                                info.NewMatchingMode = termSuggestions[acronymsMatchingModeKey].MatchingMode;
+                                info.NewTerm = termSuggestions[acronymSuggestionIndex].Pattern;
+                                info.NewMatchingMode = termSuggestions[acronymSuggestionIndex].MatchingMode;
                                 info.NewTermSource = TermAppSuggestionSource.Acronym;
                             }
                         }
@@ -680,7 +680,7 @@ namespace TermInflectionApp
                 bool filterByLanguage = !String.IsNullOrWhiteSpace(langCode);
                 // Each mode gets one bit: HalfPrefix 1, NoPrefix 2, Custom 4, Prefix 8. For
                 // example, a filter of HalfPrefix and Prefix gives 9.
-                int matchingMode = 0;
+                int filterBits = 0;
                 if (matchingModeFilter != null)
                 {
                     foreach (var item in matchingModeFilter)
@@ -688,16 +688,16 @@ namespace TermInflectionApp
                         switch (item)
                         {
                             case FlatTbMatchingMode.HalfPrefix:
-                                matchingMode |= 1;
+                                filterBits |= 1;
                                 break;
                             case FlatTbMatchingMode.NoPrefix:
-                                matchingMode |= 2;
+                                filterBits |= 2;
                                 break;
                             case FlatTbMatchingMode.Custom:
-                                matchingMode |= 4;
+                                filterBits |= 4;
                                 break;
                             case FlatTbMatchingMode.Prefix:
-                                matchingMode |= 8;
+                                filterBits |= 8;
                                 break;
                             default:
                                 break;
@@ -707,7 +707,7 @@ namespace TermInflectionApp
 
                 // A null or empty filter, or one holding only other modes, leaves the mask at 0
                 // and returns terms of every mode.
-                if (matchingMode == 0)
+                if (filterBits == 0)
                 {
                     foreach (TermbaseManagerTermInfo info in _termInfos)
                     {
@@ -728,16 +728,16 @@ namespace TermInflectionApp
                         switch (info.OldMatchingMode)
                         {
                             case FlatTbMatchingMode.HalfPrefix:
-                                matches = (matchingMode & 1) == 1;
+                                matches = (filterBits & 1) == 1;
                                 break;
                             case FlatTbMatchingMode.NoPrefix:
-                                matches = (matchingMode & 2) == 2;
+                                matches = (filterBits & 2) == 2;
                                 break;
                             case FlatTbMatchingMode.Custom:
-                                matches = (matchingMode & 4) == 4;
+                                matches = (filterBits & 4) == 4;
                                 break;
                             case FlatTbMatchingMode.Prefix:
-                                matches = (matchingMode & 8) == 8;
+                                matches = (filterBits & 8) == 8;
                                 break;
                             default:
                                 matches = false;

@@ -73,7 +73,7 @@ namespace TermInflectionApp
 
 			_frozenPartStart = frozenPartStart;
 
-			int minVariablePartLength = this.GetMinimumFixedPartLength();
+			int minFixedPartLength = this.GetMinimumFixedPartLength();
 
 			if (variablePartStart < 0)
 			{
@@ -87,9 +87,9 @@ namespace TermInflectionApp
 			{
 				variablePartStart = _text.Length;
 			}
-			else if (variablePartStart < minVariablePartLength)
+			else if (variablePartStart < minFixedPartLength)
 			{
-				variablePartStart = minVariablePartLength;
+				variablePartStart = minFixedPartLength;
 			}
 		
 			// A one-character text never gets a variable part, whatever was requested.
@@ -183,7 +183,7 @@ namespace TermInflectionApp
 			{
 				int varRtMrk = _variablePartStart;
 				int frzRtMrk = this.FrozenPartStart;
-				int minVariablePartLength = this.GetMinimumFixedPartLength();
+				int minFixedPartLength = this.GetMinimumFixedPartLength();
 
 				if (varRtMrk < 0)
 				{
@@ -197,9 +197,9 @@ namespace TermInflectionApp
 				{
 					varRtMrk = _text.Length;
 				}
-				else if (varRtMrk < minVariablePartLength)
+				else if (varRtMrk < minFixedPartLength)
 				{
-					varRtMrk = minVariablePartLength;
+					varRtMrk = minFixedPartLength;
 				}
 		
 				if (_text.Length == 1)
@@ -302,9 +302,9 @@ namespace TermInflectionApp
 			}
 			else
 			{
-				int minVariablePartLength = this.GetMinimumFixedPartLength();
+				int minFixedPartLength = this.GetMinimumFixedPartLength();
 
-				if (_variablePartStart > minVariablePartLength)
+				if (_variablePartStart > minFixedPartLength)
 				{
 					--_variablePartStart;
 					this.UpdateRtf();
@@ -318,12 +318,12 @@ namespace TermInflectionApp
 		/// </summary>
 		public void ShrinkVariablePart()
 		{
-			int minVariablePartLength = this.GetMinimumFixedPartLength();
+			int minFixedPartLength = this.GetMinimumFixedPartLength();
 
 			// Nothing changes while the start is below the minimum (or below the frozen start or
 			// text end when the minimum lies beyond it), which includes the -1 "no variable part"
 			// marker.
-			if (_variablePartStart >= Math.Min(minVariablePartLength, _frozenPartStart == INVALID_ROOTMARK ? _text.Length : _frozenPartStart))
+			if (_variablePartStart >= Math.Min(minFixedPartLength, _frozenPartStart == INVALID_ROOTMARK ? _text.Length : _frozenPartStart))
 			{
 				if (_variablePartStart < _text.Length)
 				{
@@ -398,13 +398,13 @@ namespace TermInflectionApp
 			int varRtMrk = _variablePartStart;
 			int frzRtMrk = _frozenPartStart;
 			int totalLength = _text.Length;
-			int minVariablePartLength = this.GetMinimumFixedPartLength();
+			int minFixedPartLength = this.GetMinimumFixedPartLength();
 
 			// Caps the minimum at the text length so a short text does not push the variable start
 			// past the end.
-			if (minVariablePartLength >= totalLength)
+			if (minFixedPartLength >= totalLength)
 			{
-				minVariablePartLength = totalLength;
+				minFixedPartLength = totalLength;
 			}
 
 			if (frzRtMrk < 0)
@@ -428,9 +428,9 @@ namespace TermInflectionApp
 			{
 				varRtMrk = totalLength;
 			}
-			else if (varRtMrk < minVariablePartLength)
+			else if (varRtMrk < minFixedPartLength)
 			{
-				varRtMrk = minVariablePartLength;
+				varRtMrk = minFixedPartLength;
 			}
 		
 			if (totalLength == 1)
