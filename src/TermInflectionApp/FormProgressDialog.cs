@@ -879,8 +879,7 @@ namespace TermInflectionApp
             if (_lastProgressUpdate > currentTime || ((currentTime >= _lastProgressUpdate) && ((currentTime - _lastProgressUpdate) >= _progressInterval)))
             {
                 _lastProgressUpdate = currentTime;
-                var totalProgressInt = _progressHandler.GetTotalPercentInt(progressEventArgs.Value);
-                progressBar1.Value = totalProgressInt;
+                progressBar1.Value = _progressHandler.GetTotalPercentInt(progressEventArgs.Value);
             }
         }
 

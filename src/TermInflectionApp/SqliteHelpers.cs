@@ -196,9 +196,8 @@ namespace TermInflectionApp
             string dataDirectoryPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
             // Produces e.g. "Data Source=<folder>\cache.db; Version=3;", with the path built by
             // GetDatabaseFilePath.
-            var connectionString = String.Format("Data Source={0}; Version=3;",
+            return String.Format("Data Source={0}; Version=3;",
                                     JaldeNia.Database.SqliteDatabaseHelpers.GetDatabaseFilePath(dataDirectoryPath, "cache.db"));
-            return connectionString;
         }
 
         /// <summary>

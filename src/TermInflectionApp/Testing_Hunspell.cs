@@ -98,8 +98,7 @@ namespace TermInflectionApp
 				{
 					// Progress is reported after a termbase has finished, so the bar reaches Total
 					// only after the last one.
-					var oInfo = new SimpleProgressInfo(n, _testedTermbases.Count);
-					progress.Report(oInfo);
+					progress.Report(new SimpleProgressInfo(n, _testedTermbases.Count));
 				}
 			}
 
