@@ -376,9 +376,9 @@ namespace TermInflectionApp
             // StringBuilder grows past it if needed.
             var sb = new StringBuilder(capacity: numberOfLines * approximateCellTextLength);
 
-            foreach (var logLines in _loggingQueue)
+            foreach (var loggedMessage in _loggingQueue)
             {
-                sb.AppendLine(logLines.Text);
+                sb.AppendLine(loggedMessage.Text);
             }
 
             return sb.ToString();
@@ -879,8 +879,7 @@ namespace TermInflectionApp
             if (_lastProgressUpdate > currentTime || ((currentTime >= _lastProgressUpdate) && ((currentTime - _lastProgressUpdate) >= _progressInterval)))
             {
                 _lastProgressUpdate = currentTime;
-                var totalProgressInt = _progressHandler.GetTotalPercentInt(progressEventArgs.Value);
-                progressBar1.Value = totalProgressInt;
+                progressBar1.Value = _progressHandler.GetTotalPercentInt(progressEventArgs.Value);
             }
         }
 
