@@ -478,11 +478,9 @@ namespace TME
 			if (!File.Exists(affPath))
 				return null;
 
-			var reader = new HunspellReader(dicPath, affPath);
-			if (reader.Read() == null || reader.EncodingCode == 0)
-				return null;
-
-			return Encoding.GetEncoding(reader.EncodingCode);
+			// Only the .aff file's SET line is needed, not the whole dictionary.
+			int encodingCode = HunspellReader.DetectEncodingCode(File.ReadAllBytes(affPath));
+			return encodingCode == 0 ? null : Encoding.GetEncoding(encodingCode);
 		}
 
 		/// <summary>

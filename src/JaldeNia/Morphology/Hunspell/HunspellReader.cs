@@ -68,7 +68,7 @@ namespace JaldeNia.Morphology.Hunspell
 
 		#region Affix file
 
-		private static int DetectEncodingCode(byte[] affBytes)
+		internal static int DetectEncodingCode(byte[] affBytes)
 		{
 			bool hasUtf8Bom = affBytes.Length >= 3 && affBytes[0] == 0xEF && affBytes[1] == 0xBB && affBytes[2] == 0xBF;
 
