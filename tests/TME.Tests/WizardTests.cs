@@ -105,17 +105,21 @@ namespace TME.Tests
                 () => Application.OpenForms.OfType<FormProgressDialog>().Any(MainWindowTests.CloseWhenLoaded),
             });
 
-            using (window)
+            // The window is read and disposed on the thread that made it, as the other tests do.
+            LicensingTests.UiThread.Invoke(() =>
             {
-                Assert.True(scrollBar);
-                Assert.True(lastInView);
-                var manager = MainWindowTests.Get<TermbaseManagerBase>(window, "_termbaseManager");
-                Assert.Equal(JaldeNia.Morphology.MorphologyEngine.Hunspell, manager.SelectedLanguageOptions["uk"].MorphologyEngines);
-                List<TermbaseManagerTermInfo> terms = MainWindowTests.Get<iGrid>(window, "ctlGrid").Rows
-                    .Where(r => r.Type == iGRowType.Data).Select(r => (TermbaseManagerTermInfo)r.Cells[0].AuxValue).ToList();
-                Assert.Equal(6, terms.Count);
-                Assert.Equal(2, terms.Count(t => t.Language == "ukr" && t.GetSuggestion(TermAppSuggestionSource.Hunspell) != null));
-            }
+                using (window)
+                {
+                    Assert.True(scrollBar);
+                    Assert.True(lastInView);
+                    var manager = MainWindowTests.Get<TermbaseManagerBase>(window, "_termbaseManager");
+                    Assert.Equal(JaldeNia.Morphology.MorphologyEngine.Hunspell, manager.SelectedLanguageOptions["uk"].MorphologyEngines);
+                    List<TermbaseManagerTermInfo> terms = MainWindowTests.Get<iGrid>(window, "ctlGrid").Rows
+                        .Where(r => r.Type == iGRowType.Data).Select(r => (TermbaseManagerTermInfo)r.Cells[0].AuxValue).ToList();
+                    Assert.Equal(6, terms.Count);
+                    Assert.Equal(2, terms.Count(t => t.Language == "ukr" && t.GetSuggestion(TermAppSuggestionSource.Hunspell) != null));
+                }
+            });
         }
 
         [Fact]
@@ -379,6 +383,8 @@ namespace TME.Tests
             int done = 0, total = 0;
             LicensingTests.UiThread.Invoke(() =>
             {
+                // What an earlier test left in the queue is handled before this form is made.
+                Application.DoEvents();
                 create();
                 List<Func<bool>> list = steps();
                 total = list.Count;
