@@ -541,6 +541,8 @@ namespace TME
 					if (matchingMode == FlatTbMatchingMode.Prefix)
 						matchingMode = FlatTbMatchingMode.HalfPrefix;
 				}
+				// Basic mode's list has neither Exact nor Fuzzy.
+				matchingMode = CorrectMatchingMode(matchingMode);
 
 				ListHelpers.CorrectDropDownWidth(cboMatching);
 				ListHelpers.SelectItemByItemData(cboMatching, (int)matchingMode, false);

@@ -728,6 +728,8 @@ namespace TME
 					if (matchingMode == JaldeNia.CAT.FlatTermbases.FlatTbMatchingMode.Prefix)
 						matchingMode = JaldeNia.CAT.FlatTermbases.FlatTbMatchingMode.HalfPrefix;
 				}
+				// Basic mode's list has neither Exact nor Fuzzy.
+				matchingMode = CorrectMatchingMode(matchingMode);
 
 				ListHelpers.CorrectDropDownWidth(cboMatching);
 				ListHelpers.SelectItemByItemData(cboMatching, (int)matchingMode, false);

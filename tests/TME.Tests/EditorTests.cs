@@ -97,6 +97,22 @@ namespace TME.Tests
         }
 
         [Fact]
+        public void BasicModesSwitchedOnTurnFuzzyAndExactIntoTheDefaultMode()
+        {
+            SingleWordTermMorphologyEditor single = Show(SingleWordEditor());
+            single.SetTerm(Read("дом"), FlatTbMatchingMode.Prefix, null);
+            MultiWordTermMorphologyEditor multi = Show(new MultiWordTermMorphologyEditor() { CatTool = TermAppCatTool.MemoQ });
+            multi.SetTerm(Read("сетевой адаптер"), FlatTbMatchingMode.NoPrefix, null);
+
+            single.UseBasicMatchingModes = true;
+            multi.UseBasicMatchingModes = true;
+
+            Assert.Equal(0, Find<ComboBox>(single, "cboMatching").SelectedIndex);
+            Assert.False(Find<Label>(single, "picFuzzy").Visible);
+            Assert.Equal(0, Find<ComboBox>(multi, "cboMatching").SelectedIndex);
+        }
+
+        [Fact]
         public void MultiWordEditorEditsTwoWordsIndependently()
         {
             MultiWordTermMorphologyEditor editor = Show(new MultiWordTermMorphologyEditor() { CatTool = TermAppCatTool.MemoQ });
